@@ -1,0 +1,7 @@
+using UnityEngine;
+using TMPro;
+
+public class BonusLabel : StatLabel
+{
+	public Bonus bonus;
+}

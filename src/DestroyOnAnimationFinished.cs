@@ -1,0 +1,12 @@
+/*
+ * Destroys its own GameObject whenever Finished is called.
+ */
+using UnityEngine;
+
+public class DestroyOnAnimationFinished : MonoBehaviour
+{
+    public void Finished()
+    {
+        Destroy(gameObject);
+    }
+}

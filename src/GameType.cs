@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public abstract class GameType : ScriptableObject
+{
+    public virtual void InitializeInstance()
+    {
+
+    }
+}
