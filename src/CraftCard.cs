@@ -1,4 +1,5 @@
 using Photon.Pun;
+using AI;
 using UnityEngine;
 
 [CreateAssetMenu(fileName = "Craft Card", menuName = "Data/Options/CraftCard")]

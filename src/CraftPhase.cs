@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
+using AI;
 
 
 [CreateAssetMenuAttribute(fileName="Craft Orders Phase", menuName="Phases/Craft Orders Phase")]

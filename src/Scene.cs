@@ -86,6 +86,7 @@ public class Scene : MonoBehaviourPun
 			AssetBundleRequest tutRequest = Persistent.data.content.LoadAssetAsync("Tutorial", typeof(Tutorial));
 			yield return tutRequest;
 			this.tutorial = tutRequest.asset as Tutorial;
+			if (this.tutorial) StartCoroutine(this.tutorial.Run());
 		} else {
 			Debug.Log("Not loading tutorial content");
 		}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "New Blank Card", menuName = "Data/Blank Card")]
+public class BlankCard : Card
+{
+    public Material face;
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class BonusQuantityPair
+{
+	public Bonus bonus;
+	public int value;
+}

@@ -1,0 +1,165 @@
+// Stand-in for Photon PUN's PhotonView, MonoBehaviourPun and RPC types (one local client, calls run at once).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Photon.Pun
+{
+	public enum RpcTarget { All, AllBuffered }
+
+	[AttributeUsage(AttributeTargets.Method)]
+	public class PunRPC : Attribute
+	{
+	}
+
+	public interface IPunInstantiateMagicCallback
+	{
+		void OnPhotonInstantiate(PhotonMessageInfo info);
+	}
+
+	// The game only receives it as a parameter.
+	public struct PhotonMessageInfo
+	{
+	}
+
+	public class MonoBehaviourPun : MonoBehaviour
+	{
+		[NonSerialized] private PhotonView _photonView;
+
+		public PhotonView photonView
+		{
+			get
+			{
+				if (_photonView == null) _photonView = GetComponent<PhotonView>();
+				return _photonView;
+			}
+		}
+	}
+
+	public class PhotonView : MonoBehaviour
+	{
+		private static readonly Dictionary<int, PhotonView> views = new Dictionary<int, PhotonView>();
+		private static readonly Dictionary<int, int> lastIdInBlock = new Dictionary<int, int>();
+		private static readonly Dictionary<(Type, string), MethodInfo[]> rpcMethods = new Dictionary<(Type, string), MethodInfo[]>();
+
+		// Not serialized: a clone gets its own view ID.
+		[NonSerialized] private int _viewId;
+		[NonSerialized] private bool _sceneView;
+		[NonSerialized] private bool _instantiated;
+
+		public int ViewID { get { return _viewId; } }
+		public bool IsSceneView { get { return _sceneView; } }
+		// Views this client instantiated are its own; scene views (and unassigned ones) belong to the master.
+		public bool IsMine { get { return _instantiated || PhotonNetwork.IsMasterClient; } }
+
+		public static PhotonView Find(int viewID)
+		{
+			PhotonView view;
+			return views.TryGetValue(viewID, out view) && view != null ? view : null;
+		}
+
+		// A view that wakes outside PhotonNetwork.Instantiate is part of a scene being loaded.
+		private void Awake()
+		{
+			if (_viewId != 0 || PhotonNetwork.instantiating) return;
+			_sceneView = true;
+			Register(NextFreeId(0));
+		}
+
+		internal void SetInstantiated(int actorNumber)
+		{
+			_instantiated = true;
+			_sceneView = false;
+			Register(NextFreeId(actorNumber * 1000));
+		}
+
+		private void Register(int id)
+		{
+			_viewId = id;
+			views[id] = this;
+		}
+
+		// Scene views take 1..999, views instantiated by actor N take N*1000+1..N*1000+999, skipping live ones.
+		internal static void ResetState()
+		{
+			views.Clear();
+			lastIdInBlock.Clear();
+		}
+
+		private static int NextFreeId(int block)
+		{
+			int last;
+			lastIdInBlock.TryGetValue(block, out last);
+			for (int i = 0; i < 999; i++) {
+				last = last % 999 + 1;
+				if (Find(block + last) == null) {
+					lastIdInBlock[block] = last;
+					return block + last;
+				}
+			}
+			Debug.LogError("No free PhotonView ID left in block " + block);
+			return 0;
+		}
+
+		public void RPC(string methodName, RpcTarget target, params object[] parameters)
+		{
+			object[] args = parameters ?? new object[0];
+			if (_viewId == 0) {
+				Debug.LogError("Illegal view ID:0 method: " + methodName + " GO:" + name);
+				return;
+			}
+			if (!PhotonNetwork.InRoom)
+				Debug.Log("RPCs can only be sent in rooms. Call of \"" + methodName + "\" gets executed locally only, if at all.");
+
+			// All and AllBuffered run on the sender at once; there are no other clients to reach.
+			bool found = false;
+			foreach (MonoBehaviour component in GetComponents<MonoBehaviour>()) {
+				if (component == null) continue;
+				MethodInfo method = RpcMethods(component.GetType(), methodName).FirstOrDefault(m => Fits(m, args));
+				if (method == null) continue;
+				found = true;
+				try {
+					method.Invoke(component, args);
+				} catch (TargetInvocationException e) {
+					Debug.LogError("Exception in RPC " + methodName + " on " + name + ": " + e.InnerException);
+				}
+			}
+			if (!found) {
+				string types = string.Join(", ", args.Select(a => a == null ? "null" : a.GetType().Name));
+				Debug.LogError("PhotonView with ID " + _viewId + " has no [PunRPC] method \"" + methodName + "\" that takes " + args.Length + " argument(s): " + types);
+			}
+		}
+
+		private static MethodInfo[] RpcMethods(Type type, string methodName)
+		{
+			MethodInfo[] found;
+			if (rpcMethods.TryGetValue((type, methodName), out found)) return found;
+			List<MethodInfo> list = new List<MethodInfo>();
+			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
+				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					// An override invoked through its base definition still runs the most derived body.
+					if (m.Name == methodName && m.IsDefined(typeof(PunRPC), false)
+						&& !list.Any(k => k.GetBaseDefinition().HasSameMetadataDefinitionAs(m.GetBaseDefinition())))
+						list.Add(m);
+				}
+			}
+			found = list.ToArray();
+			rpcMethods[(type, methodName)] = found;
+			return found;
+		}
+
+		private static bool Fits(MethodInfo method, object[] args)
+		{
+			ParameterInfo[] parameters = method.GetParameters();
+			if (parameters.Length != args.Length) return false;
+			for (int i = 0; i < args.Length; i++) {
+				Type type = parameters[i].ParameterType;
+				if (args[i] == null ? type.IsValueType && Nullable.GetUnderlyingType(type) == null : !type.IsInstanceOfType(args[i]))
+					return false;
+			}
+			return true;
+		}
+	}
+}

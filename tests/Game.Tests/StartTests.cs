@@ -1,0 +1,66 @@
+// The start's own scenes: from the menu to an offline game against AI players, through set-up and
+// the draw to the speed phase.
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class StartTests
+{
+	static string RepoRoot()
+	{
+		string dir = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(dir, "AssetBundles")))
+			dir = Path.GetDirectoryName(dir);
+		return dir;
+	}
+
+	static string Run(string command)
+	{
+		StringWriter output = new StringWriter();
+		Commands.Execute(command, output);
+		return output.ToString();
+	}
+
+	[Theory]
+	[InlineData(1)]
+	[InlineData(2)]
+	[InlineData(3)]
+	public void MenuToSpeedPhaseAgainstBots(int bots)
+	{
+		Environment.SetEnvironmentVariable("WEB_ROOT_MAP", "https://www.bundle-host.example/game/=" + RepoRoot() + "/");
+		Runner.Reset();
+		Program.Setup();
+		Assert.True(Runner.RunUntil(() => SceneManager.activeSceneIndex == Persistent.menuScene, 1f));
+		Runner.Frame();
+
+		for (int i = 0; i < bots; i++)
+			Assert.StartsWith("clicked", Run("click More Bots"));
+		Assert.StartsWith("clicked", Run("click Play"));
+		Assert.Contains("Updating ...", Run("screen"));
+
+		Assert.True(Runner.RunUntil(() => Persistent.data && Persistent.data.content && Scene.data &&
+			Scene.data.gameState.currentPhase is SetupPhase, 10f));
+		Runner.Wait(0.5f);
+		string screen = Run("screen");
+		Assert.Contains("Title: Set Up", screen);
+		Assert.Contains("Click on your flagship when you're ready", screen);
+		Assert.Equal(bots + 1, Scene.data.players.Count);
+		foreach (Player player in Scene.data.players)
+		{
+			Assert.True(player.flagship && player.advisor && player.hand && player.airship);
+			Assert.True(player.startingDeck && player.attackDeck && player.defenseDeck && player.discardDeck);
+			Assert.Equal(12, player.startingDeck.cards.Count);
+			Assert.Equal(7, player.airship.attackCounters.Count + player.airship.defenseCounters.Count +
+				player.airship.constantCounters.Count - (player == Player.current ? 1 : 0));
+			Assert.All(player.airship.constantCounters, c => Assert.NotNull(c.bonus));
+		}
+
+		Assert.StartsWith("clicked", Run("click " + Player.current.flagship.name));
+		Assert.True(Runner.RunUntil(() => Scene.data.gameState.currentPhase is SetSpeedPhase, 20f));
+		foreach (Player player in Scene.data.players)
+			Assert.Equal(DrawPhase.handStartingSize, player.hand.cards.Count);
+		Assert.Contains("Title: Set Speed", Run("screen"));
+	}
+}
