@@ -33,7 +33,7 @@ public class DiscardEffectPhase : Phase {
         Player.current.hand.cardCloseUp.DismissCard(discardedCard);
         Player.current.hand.deckCloseUp.DismissCard(discardedCard);
         if (reputationToGain != 0)
-            orderPlayed.owner.photonView.RPC("AddSharedBonus", RpcTarget.All, reputationToGain);
+            orderPlayed.owner.photonView.RPC("AddSharedBonus", RpcTarget.All, Scene.data.bonusList.reputationBonus.Index, reputationToGain);
         Scene.data.cardEffects.photonView.RPC("DiscardForDiscard", RpcTarget.All,
             discardedCard.photonView.ViewID, orderPlayed.photonView.ViewID);
         ClickedCancelButton(null);

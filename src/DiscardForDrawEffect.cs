@@ -13,6 +13,7 @@ public class DiscardForDrawEffect : OrderEffect
         {
             if (player.lockedDiscard)
             {
+                GameState.photonView.RPC("ContinueQueue", RpcTarget.All);
                 return;
             }
 

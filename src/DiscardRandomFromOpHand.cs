@@ -10,6 +10,7 @@ public class DiscardRandomFromOpHand : OrderEffect
     {
         if (player.lockedDiscard)
         {
+            base.OnPlayed();
             return;
         }
 

@@ -18,6 +18,7 @@ public class DrawIfMoreOfBonusEffect : OrderEffect
 
             if (owner.GetBonusCount(otherBonus) >= thisPlayerBonusCount)
             {
+                GameState.ContinueQueue();
                 return;
             }
         }

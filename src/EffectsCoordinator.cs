@@ -13,7 +13,8 @@ public class EffectsCoordinator : MonoBehaviourPun {
     [PunRPC]
     public void Discard(int viewId) {
         CardDisplay card = PhotonView.Find(viewId).GetComponent<CardDisplay>();
-        card.inDeck.RemoveCardFromDeck(viewId);
+        if (card.inDeck) card.inDeck.RemoveCardFromDeck(viewId);
+        if (card.inHand) card.inHand.RemoveCard(card);
         card.owner.discardDeck.AddCardToDeck(viewId, card.owner.discardDeck.cards.Count);
         card.owner.RegenerateBonuses();
     }
@@ -31,6 +32,7 @@ public class EffectsCoordinator : MonoBehaviourPun {
         });
 
         Discard(viewId);
+        Scene.data.gameState.ContinueQueue();
     }
 
     [PunRPC]
@@ -39,6 +41,7 @@ public class EffectsCoordinator : MonoBehaviourPun {
     }
 
     private System.Collections.IEnumerator DiscardThenDrawCardsOverTime(int[] idArray) {
+        if (idArray.Length == 0) { Scene.data.gameState.ContinueQueue(); yield break; }
         Player playerToDraw = null;
         foreach (int viewId in idArray) {
             CardDisplay card = PhotonView.Find(viewId).GetComponent<CardDisplay>();

@@ -94,7 +94,7 @@ public class SelectEnemyPhase : Phase
 
 		Debug.Log("Switching to combat phase");
 
-		if (clickedPlayer.beenAttackedThisTurn)
+		if (clickedPlayer.beenAttackedThisTurn && clickedPlayer.startingDeck.TopCardRaw)
 		{
 			var card = clickedPlayer.startingDeck.TopCardRaw;
 			clickedPlayer.startingDeck.photonView.RPC("RemoveCardFromDeck", RpcTarget.All, card.photonView.ViewID);

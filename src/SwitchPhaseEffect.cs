@@ -14,6 +14,7 @@ public class SwitchPhaseEffect : OrderEffect
         if (PhotonNetwork.IsMasterClient)
         {
             Scene.data.gameState.SwitchPhase(phase, Scene.data.gameState.turnOwner);
+            if (phase is DiscardEffectPhase) Scene.data.cardEffects.photonView.RPC("SetOrderToDiscard", RpcTarget.All, owner.photonView.ViewID);
             
             Player turnOwner = GameState.turnOwner;
 

@@ -28,7 +28,7 @@ public static partial class Program
 		Prefab(AirshipPrefab());
 		Prefab(OptionPrefab());
 		Prefab(BidPrefab());
-		Prefab(Row<CalculateBidUIEntry>("Bid Entry", e => { e.nameLabel = Label("Name", e.transform, ""); e.bidLabel = Label("Bid", e.transform, ""); }));
+		Prefab(BidEntryPrefab());
 		Prefab(BidResultsPrefab());
 		Prefab(ResultsPrefab());
 		Prefab(RaceEntryPrefab());
@@ -308,11 +308,12 @@ public static partial class Program
 		return tween;
 	}
 
-	static T Row<T>(string name, System.Action<T> fill) where T : Component
+	static CalculateBidUIEntry BidEntryPrefab()
 	{
-		T row = Ui(name).gameObject.AddComponent<T>();
-		fill(row);
-		return row;
+		CalculateBidUIEntry entry = Ui("Bid Entry").gameObject.AddComponent<CalculateBidUIEntry>();
+		entry.nameLabel = Label("Name", entry.transform, "");
+		entry.bidLabel = Label("Bid", entry.transform, "");
+		return entry;
 	}
 
 	// A results row reports when its build-in clip has played.

@@ -77,19 +77,10 @@ public static partial class Program
 		SetPrefInt botsPref = canvas.gameObject.AddComponent<SetPrefInt>();
 		botsPref.prefName = "botPlayers";
 
-		IncrementSetting bots = Setting(canvas, "Bots", "botPlayers", 0, 0, 3);
+		Setting(canvas, "Bots", "botPlayers", 0, 0, 3);
 		IncrementSetting humans = Setting(canvas, "Players Online", "maxParticipants", 2, 2, 4);
-
-		// Inspector calls with an argument.
-		Button("Play", canvas, "Play").onClick.AddListener(() => { tutorialPref.SetPref(0); loader.Load(gameScene); });
-
-		// The tutorial is played against one AI.
-		Button("Tutorial", canvas, "Tutorial").onClick.AddListener(() =>
-		{
-			tutorialPref.SetPref(1);
-			botsPref.SetPref(1);
-			loader.Load(gameScene);
-		});
+		Button play = Button("Play", canvas, "Play");
+		Button tutorial = Button("Tutorial", canvas, "Tutorial");
 
 		// Online: host or join a game by name, or browse the lobby.
 		Transform online = Ui("Online", canvas).transform;
@@ -107,6 +98,21 @@ public static partial class Program
 		matchmaker.levelToLoad = gameSceneName;
 		matchmaker.builderLocation = loading;
 		matchmaker.loadingPrefab = network.loadingPrefab;
+
+		// An offline game leaves the master server first (after an online game the client is still
+		// on it). The calls with an argument are run-time listeners.
+		Listen(play.onClick, network, "Disconnect");
+		play.onClick.AddListener(() => { tutorialPref.SetPref(0); loader.Load(gameScene); });
+
+		// The tutorial is played against one AI.
+		Listen(tutorial.onClick, network, "Disconnect");
+		tutorial.onClick.AddListener(() =>
+		{
+			tutorialPref.SetPref(1);
+			botsPref.SetPref(1);
+			loader.Load(gameScene);
+		});
+
 		Listen(Button("Host", online, "Host").onClick, matchmaker, "HostButtonClicked");
 		Listen(Button("Join", online, "Join").onClick, matchmaker, "JoinButtonClicked");
 

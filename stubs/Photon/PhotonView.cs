@@ -57,7 +57,8 @@ namespace Photon.Pun
 		public static PhotonView Find(int viewID)
 		{
 			PhotonView view;
-			return views.TryGetValue(viewID, out view) && view != null ? view : null;
+			// A prefab's view woke before it was made an asset: it is no live view.
+			return views.TryGetValue(viewID, out view) && view != null && !view.gameObject.isAsset ? view : null;
 		}
 
 		// A view that wakes outside PhotonNetwork.Instantiate is part of a scene being loaded.
