@@ -25,7 +25,7 @@ public class CleanupPhase : Phase {
         defaultZoom = Player.current.airship.purchaseCamLoc;
         Scene.data.mainCamMovement.MoveTo(defaultZoom);
         Scene.data.mainCamMovement.onFinished = () => {
-            GameState.StartCoroutine(DiscardCards());
+            GameState.StartCoroutine(ShiftMarket());
         };
     }
 
@@ -61,9 +61,6 @@ public class CleanupPhase : Phase {
 
         defaultZoom = Player.current.airship.mainCamLoc;
         Scene.data.mainCamMovement.MoveTo(defaultZoom);
-        Scene.data.mainCamMovement.onFinished = () => {
-            GameState.StartCoroutine(DiscardCards());
-        };
 
         foreach (Player player in Scene.data.players) {
             yield return GameState.StartCoroutine(EffectsCoordinator.MoveCardsFromOneDeckToAnother(

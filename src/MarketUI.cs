@@ -1,6 +1,6 @@
 /*
- * Tracks whether the market options are shown. Enter and Exit only flip that flag and ignore
- * repeated calls in the same direction.
+ * Tracks whether the market options are shown. Enter and Exit flip that flag, play the entries'
+ * animations one after another and ignore repeated calls in the same direction.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -21,6 +21,7 @@ public class MarketUI : MonoBehaviour
             return;
 
         visible = true;
+        StartCoroutine(EnterGradually());
     }
 
     /// <summary>
@@ -43,6 +44,7 @@ public class MarketUI : MonoBehaviour
             return;
 
         visible = false;
+        StartCoroutine(ExitGradually());
 
         Debug.Log("Exiting market options " + Time.time);
     }
