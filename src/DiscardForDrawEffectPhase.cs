@@ -33,8 +33,7 @@ public class DiscardForDrawEffectPhase : Phase {
             if (Player.current.hand.cards.Contains(card)) cardIDs.Add(card.photonView.ViewID);
         }
 
-        if (cardIDs.Count > 0)
-            Scene.data.cardEffects.photonView.RPC("DiscardToDrawCards", RpcTarget.All, cardIDs.ToArray());
+        Scene.data.cardEffects.photonView.RPC("DiscardToDrawCards", RpcTarget.All, cardIDs.ToArray());
     }
 
     public override void EndTurn() {
