@@ -90,6 +90,20 @@ public class EffectTests
 	}
 
 	[Fact]
+	public void ChoosingNoOrdersToDiscardForDrawPassesTheTurn()
+	{
+		ToCombat();
+
+		Play(Upgraded(Human, Bottom, "Fresh Recruits Upgrade"));
+		Assert.IsType<DiscardForDrawEffectPhase>(State.currentPhase);
+		Click("Discard / draw 0 cards");
+
+		Assert.True(Runner.RunUntil(() => State.currentPhase is PlayOrdersPhase, 5f));
+		Assert.Same(Bot, State.turnOwner);
+		Assert.Equal(7, Human.hand.cards.Count);
+	}
+
+	[Fact]
 	public void SabotageDiscardsItselfAndAnOrderInPlayForTheDiscardPhasesReputation()
 	{
 		ToCombat();
