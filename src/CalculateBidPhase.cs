@@ -48,10 +48,10 @@ public class CalculateBidPhase : Phase {
                 var minOrder = Scene.data.players.Count;
                 var afterOrder = (GameState.wholeTurnOwner.Order + 1) % minOrder;
                 foreach (var p in players) {
-                    // of the tied players, the winner is the one in the lowest order that is at least afterOrder
-                    if (p.Order >= afterOrder && p.Order < minOrder) {
+                    // of the tied players, the winner is the first in order from afterOrder on, wrapping around
+                    if ((p.Order - afterOrder + Scene.data.players.Count) % Scene.data.players.Count < minOrder) {
                         _highestBidder = p;
-                        minOrder = p.Order;
+                        minOrder = (p.Order - afterOrder + Scene.data.players.Count) % Scene.data.players.Count;
                     }
                 }
             }

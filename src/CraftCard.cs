@@ -51,7 +51,7 @@ public class CraftCard : ConditionalOption
 	{
 		OrderDisplay order = card as OrderDisplay;
 
-		if (order.locked)
+		if (order == null || order.locked)
 		{
 			return;
 		}
@@ -86,7 +86,7 @@ public class CraftCard : ConditionalOption
 
 	private void CardDismissed(CloseUp closeUp, CardDisplay card)
 	{
-		Slot slot = (card as OrderDisplay).SelectedSlot;
+		Slot slot = card is OrderDisplay ? (card as OrderDisplay).SelectedSlot : null;
 
 		if (slot)
 		{

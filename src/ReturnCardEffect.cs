@@ -17,7 +17,7 @@ public class ReturnCardEffect : ConditionalOption
         CardDisplay card = display.owner.owner;
         display.owner.Dismiss(this);
         Player.current.hand.cardCloseUp.DismissCard(card);
-        Scene.data.cardEffects.photonView.RPC("ReturnCard", Photon.Pun.RpcTarget.All, card.photonView.ViewID, display.owner.owner.photonView.ViewID);
+        Scene.data.cardEffects.photonView.RPC("ReturnCard", Photon.Pun.RpcTarget.All, card.photonView.ViewID, Player.current.photonView.ViewID);
     }
 
     private void PhaseStarted(Phase phase)
