@@ -189,4 +189,50 @@ public class EffectTests
 		}
 		Assert.Same(Human.discardDeck, played.inDeck);
 	}
+
+	[Fact]
+	public void SecondThoughtsReturnsAnEnemyOrderToItsHandAndPassesTheTurn()
+	{
+		ToCombat(seed: 15); // the human commands Orsk, whose advisor offers Second Thoughts
+		Player human = Human, bot = Bot;
+		Play((OrderDisplay)human.hand.cards[0]);
+		OrderDisplay target = (OrderDisplay)bot.hand.cards[0];
+		BotPlays(target);
+		Play(Upgraded(human, Top, "Recall Signal Upgrade"));
+		Assert.IsType<ReturnEffectPhase>(State.currentPhase);
+
+		human.hand.cardCloseUp.ExamineCard(target);
+		Assert.IsType<ReturnCardEffect>(target.optionsDisplay._displaying[0].option);
+		Click("Return to hand");
+
+		Assert.Same(bot.hand, target.inHand);
+		Assert.True(target.locked);
+		AssertTurnPassedTo(bot);
+	}
+
+	[Fact]
+	public void JammedHatchesCleanedUpAfterTheBidLeavesTheNextRoundsLockWorking()
+	{
+		ToCombat();
+		Player human = Human, bot = Bot;
+		Play((OrderDisplay)human.hand.cards[0]);
+		BotPlays(Upgraded(bot, Top, "Jammed Hatches Upgrade"));
+		Assert.True(human.lockedDiscard);
+
+		// The bid lifts every lock; the cleanup then discards the played Jammed Hatches.
+		State.SwitchPhase(Asset<Phase>("Bid Phase"), human);
+		Assert.False(human.lockedDiscard);
+		Click("Place Bid");
+		Assert.True(Runner.RunUntil(() => State.currentPhase is CalculateBidPhase, 10f));
+		Click("OK");
+		Assert.True(Runner.RunUntil(() => State.currentPhase is SetSpeedPhase, 20f));
+		Assert.Empty(bot.attackDeck.cards.Concat(bot.defenseDeck.cards));
+
+		Click("Confirm Speed");
+		Assert.True(Runner.RunUntil(() => State.currentPhase is PlayOrdersPhase && State.effectQueue.Count == 0, 20f));
+		if (State.turnOwner == human)
+			Play((OrderDisplay)human.hand.cards[0]);
+		BotPlays(Upgraded(bot, Top, "Jammed Hatches Upgrade"));
+		Assert.True(human.lockedDiscard);
+	}
 }

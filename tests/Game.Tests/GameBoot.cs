@@ -1,4 +1,4 @@
-// Boots the real game from the menu into an offline game against one AI player, as StartTests does.
+// Boots the real game from the menu into an offline game against AI players, as StartTests does.
 using System;
 using System.IO;
 using System.Linq;
@@ -27,33 +27,50 @@ static class GameBoot
 		Assert.StartsWith("clicked", output.ToString());
 	}
 
-	// Both hands dealt (8 orders each, 4 left in each order deck), still in the draw phase.
-	public static void ToDealtHands()
+	// All hands dealt (8 orders each, 4 left in each order deck), still in the draw phase; a seed
+	// other than 0 picks the flagships.
+	public static void ToDealtHands(int bots = 1, int seed = 0)
 	{
 		Environment.SetEnvironmentVariable("WEB_ROOT_MAP", "https://www.bundle-host.example/game/=" + RepoRoot() + "/");
+		string seedSetting = Environment.GetEnvironmentVariable("UNITY_SEED");
+		if (seed != 0)
+			Environment.SetEnvironmentVariable("UNITY_SEED", seed.ToString());
 		Runner.Reset();
+		Environment.SetEnvironmentVariable("UNITY_SEED", seedSetting);
 		Program.Setup();
 		Assert.True(Runner.RunUntil(() => SceneManager.activeSceneIndex == Persistent.menuScene, 1f));
 		Runner.Frame();
 
-		Click("More Bots");
+		for (int i = 0; i < bots; i++)
+			Click("More Bots");
 		Click("Play");
 		Assert.True(Runner.RunUntil(() => Scene.data && State.currentPhase is SetupPhase && Human && Human.flagship, 10f));
 		Runner.Wait(0.5f);
 		Click(Human.flagship.name);
 		Assert.True(Runner.RunUntil(() => State.currentPhase is DrawPhase &&
 			Scene.data.players.All(p => p.hand.cards.Count == DrawPhase.handStartingSize), 10f));
-		Assert.Equal(2, Scene.data.players.Count);
+		Assert.Equal(bots + 1, Scene.data.players.Count);
 	}
 
 	// Combat against the AI, on the human's turn to play orders.
-	public static void ToCombat()
+	public static void ToCombat(int seed = 0)
 	{
-		ToDealtHands();
+		ToDealtHands(1, seed);
 		Assert.True(Runner.RunUntil(() => State.currentPhase is SetSpeedPhase, 10f));
 		Click("Confirm Speed");
 		Assert.True(Runner.RunUntil(() => State.currentPhase is PlayOrdersPhase && State.turnOwner == Human &&
 			State.effectQueue.Count == 0, 20f));
+	}
+
+	// What the game logs (to standard error) while act runs.
+	public static string Log(Action act)
+	{
+		TextWriter error = Console.Error;
+		StringWriter log = new StringWriter();
+		Console.SetError(log);
+		try { act(); }
+		finally { Console.SetError(error); }
+		return log.ToString();
 	}
 
 	public static T Asset<T>(string name) where T : UnityEngine.Object
