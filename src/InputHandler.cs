@@ -10,20 +10,15 @@ public abstract class InputHandler : MonoBehaviour, IPointerDownHandler, IPointe
 {
 	protected IClickable target;
 
-	private Vector3 _clickDownLoc = Vector3.zero;
 	private bool _clickPending = false;
 
 	/// <summary>
-	/// Pointer position when it went down. Setting it to zero cancels the pending click.
+	/// Pointer position when it went down; only whether a click is pending is kept. Setting it to
+	/// zero cancels the pending click.
 	/// </summary>
 	protected Vector3 clickDownLoc
 	{
-		get { return _clickDownLoc; }
-		set
-		{
-			_clickDownLoc = value;
-			_clickPending = value != Vector3.zero;
-		}
+		set { _clickPending = value != Vector3.zero; }
 	}
 
 	protected virtual void Awake()
@@ -34,7 +29,6 @@ public abstract class InputHandler : MonoBehaviour, IPointerDownHandler, IPointe
 	public virtual void OnPointerDown(PointerEventData evt)
 	{
 		// Set directly: a press at the screen origin still counts as a pending click.
-		_clickDownLoc = evt.position;
 		_clickPending = true;
 		target.ClickDown(evt.position, evt.pointerCurrentRaycast.worldPosition);
 	}

@@ -23,7 +23,6 @@ namespace Photon.Pun
 		private static readonly List<object> callbackTargets = new List<object>();
 		private static readonly List<Room> serverRooms = new List<Room>();
 		private static ClientState state = ClientState.PeerCreated;
-		private static bool offlineMode;
 		internal static bool instantiating;
 
 		public static ServerSettings PhotonServerSettings { get; } = new ServerSettings();
@@ -32,14 +31,11 @@ namespace Photon.Pun
 		public static Room CurrentRoom { get; private set; }
 		internal static bool InRoom { get { return CurrentRoom != null; } }
 
-		public static string NickName
-		{
-			get { return LocalPlayer.NickName; }
-			set { LocalPlayer.NickName = value; }
-		}
+		// Nothing names the player, so its nick name stays Photon's default.
+		public static string NickName { get { return ""; } }
 
 		// Offline this client is always the master.
-		public static bool IsMasterClient { get { return offlineMode || LocalPlayer.IsMasterClient; } }
+		public static bool IsMasterClient { get { return OfflineMode || CurrentRoom != null && CurrentRoom.masterClient == LocalPlayer; } }
 
 		public static Photon.Realtime.Player[] PlayerList { get { return CurrentRoom == null ? new Photon.Realtime.Player[0] : CurrentRoom.players.ToArray(); } }
 
@@ -48,7 +44,7 @@ namespace Photon.Pun
 			get
 			{
 				int count = 0;
-				foreach (Room room in serverRooms) count += room.PlayerCount;
+				foreach (Room room in serverRooms) count += room.players.Count;
 				return count;
 			}
 		}
@@ -57,29 +53,12 @@ namespace Photon.Pun
 		{
 			get
 			{
-				if (offlineMode) return CurrentRoom != null ? ClientState.Joined : ClientState.ConnectedToMasterServer;
+				if (OfflineMode) return CurrentRoom != null ? ClientState.Joined : ClientState.ConnectedToMasterServer;
 				return state;
 			}
 		}
 
-		public static bool OfflineMode
-		{
-			get { return offlineMode; }
-			set
-			{
-				if (value == offlineMode) return;
-				if (value && state != ClientState.PeerCreated) {
-					Debug.LogError("Can't start OFFLINE mode while connected!");
-					return;
-				}
-				bool leftRoom = !value && CurrentRoom != null;
-				offlineMode = value;
-				if (leftRoom) {
-					CurrentRoom = null;
-					Callback<IMatchmakingCallbacks>(target => target.OnLeftRoom());
-				}
-			}
-		}
+		public static bool OfflineMode { get; set; }
 
 		// For the engine host's Runner.Reset: a fresh, unconnected client.
 		internal static void ResetState()
@@ -87,10 +66,9 @@ namespace Photon.Pun
 			callbackTargets.Clear();
 			serverRooms.Clear();
 			state = ClientState.PeerCreated;
-			offlineMode = false;
+			OfflineMode = false;
 			CurrentRoom = null;
 			AutomaticallySyncScene = false;
-			LocalPlayer.NickName = "";
 			LocalPlayer.CustomProperties.Clear();
 			PhotonView.ResetState();
 		}
@@ -124,10 +102,6 @@ namespace Photon.Pun
 		// The local stand-in master answers at once; its rooms of other hosts come from the PHOTON_ROOMS file.
 		public static bool ConnectUsingSettings()
 		{
-			if (offlineMode || state != ClientState.PeerCreated) {
-				Debug.LogError("ConnectUsingSettings() failed. Can only connect while disconnected and not in offline mode. State: " + NetworkClientState);
-				return false;
-			}
 			LoadOtherHostsRooms();
 			state = ClientState.ConnectedToMasterServer;
 			Debug.Log("Connected to the stand-in master server with version " + PhotonServerSettings.AppSettings.AppVersion);
@@ -137,7 +111,7 @@ namespace Photon.Pun
 		// The peer goes back to its created state, so that it can connect again or go offline.
 		public static void Disconnect()
 		{
-			if (offlineMode) OfflineMode = false;
+			OfflineMode = false;
 			if (CurrentRoom != null) LeaveServerRoom();
 			CurrentRoom = null;
 			state = ClientState.PeerCreated;
@@ -156,14 +130,8 @@ namespace Photon.Pun
 						if (entry.TryGetProperty("properties", out value))
 							foreach (JsonProperty property in value.EnumerateObject())
 								properties[property.Name] = PropertyValue(property.Value);
-						string[] lobbyKeys = null;
-						if (entry.TryGetProperty("lobbyProperties", out value)) {
-							List<string> keys = new List<string>();
-							foreach (JsonElement key in value.EnumerateArray()) keys.Add(key.GetString());
-							lobbyKeys = keys.ToArray();
-						}
 						int maxPlayers = entry.TryGetProperty("maxPlayers", out value) ? value.GetInt32() : 0;
-						Room room = new Room(entry.GetProperty("name").GetString(), maxPlayers, properties, lobbyKeys);
+						Room room = new Room(entry.GetProperty("name").GetString(), maxPlayers, properties);
 						int playerCount = entry.TryGetProperty("playerCount", out value) ? value.GetInt32() : 0;
 						// The other host's players are in the room but never send anything.
 						for (int i = 0; i < playerCount; i++) room.Add(new Photon.Realtime.Player());
@@ -192,22 +160,9 @@ namespace Photon.Pun
 
 		#region Matchmaking
 
-		public static bool JoinLobby()
+		public static bool CreateRoom(string roomName, RoomOptions roomOptions)
 		{
-			if (!ReadyForMatchmaking("JoinLobby")) return false;
-			state = ClientState.JoinedLobby;
-			List<RoomInfo> rooms = new List<RoomInfo>();
-			foreach (Room room in serverRooms)
-				if (room.isVisible) rooms.Add(room.LobbyInfo());
-			Callback<ILobbyCallbacks>(target => target.OnJoinedLobby());
-			Callback<ILobbyCallbacks>(target => target.OnRoomListUpdate(rooms));
-			return true;
-		}
-
-		public static bool CreateRoom(string roomName, RoomOptions roomOptions = null)
-		{
-			if (roomOptions == null) roomOptions = new RoomOptions();
-			if (offlineMode) return EnterOfflineRoom(roomName, roomOptions.CustomRoomProperties);
+			if (OfflineMode) return EnterOfflineRoom(roomName, roomOptions.CustomRoomProperties);
 			if (!ReadyForMatchmaking("CreateRoom")) return false;
 			if (string.IsNullOrEmpty(roomName)) roomName = Guid.NewGuid().ToString();
 			if (FindServerRoom(roomName) != null) {
@@ -216,9 +171,7 @@ namespace Photon.Pun
 			}
 			Hashtable properties = new Hashtable();
 			RoomInfo.Merge(properties, roomOptions.CustomRoomProperties);
-			Room room = new Room(roomName, roomOptions.MaxPlayers, properties, roomOptions.CustomRoomPropertiesForLobby ?? new string[0]);
-			room.isOpen = roomOptions.IsOpen;
-			room.isVisible = roomOptions.IsVisible;
+			Room room = new Room(roomName, roomOptions.MaxPlayers, properties);
 			serverRooms.Add(room);
 			EnterRoom(room, true);
 			return true;
@@ -226,13 +179,11 @@ namespace Photon.Pun
 
 		public static bool JoinRoom(string roomName)
 		{
-			if (offlineMode) return EnterOfflineRoom(roomName, null);
+			if (OfflineMode) return EnterOfflineRoom(roomName, null);
 			if (!ReadyForMatchmaking("JoinRoom")) return false;
 			Room room = FindServerRoom(roomName);
 			if (room == null)
 				Callback<IMatchmakingCallbacks>(target => target.OnJoinRoomFailed(32758, "Game does not exist"));
-			else if (!room.isOpen)
-				Callback<IMatchmakingCallbacks>(target => target.OnJoinRoomFailed(32764, "Game closed"));
 			else if (IsFull(room))
 				Callback<IMatchmakingCallbacks>(target => target.OnJoinRoomFailed(32765, "Game full"));
 			else
@@ -242,9 +193,9 @@ namespace Photon.Pun
 
 		public static bool JoinRandomRoom()
 		{
-			if (offlineMode) return EnterOfflineRoom("offline room", null);
+			if (OfflineMode) return EnterOfflineRoom("offline room", null);
 			if (!ReadyForMatchmaking("JoinRandomRoom")) return false;
-			Room room = serverRooms.Find(r => r.isOpen && r.isVisible && !IsFull(r));
+			Room room = serverRooms.Find(r => !IsFull(r));
 			if (room == null)
 				Callback<IMatchmakingCallbacks>(target => target.OnJoinRandomFailed(32760, "No match found"));
 			else
@@ -258,7 +209,7 @@ namespace Photon.Pun
 				Debug.Log("PhotonNetwork.LeaveRoom() failed: the client is not in a room.");
 				return false;
 			}
-			if (!offlineMode) {
+			if (!OfflineMode) {
 				LeaveServerRoom();
 				state = ClientState.ConnectedToMasterServer;
 			}
@@ -269,7 +220,7 @@ namespace Photon.Pun
 
 		private static bool ReadyForMatchmaking(string operation)
 		{
-			if (state == ClientState.ConnectedToMasterServer || state == ClientState.JoinedLobby) return true;
+			if (state == ClientState.ConnectedToMasterServer) return true;
 			Debug.LogError(operation + " failed. Client is not on the master server or not yet ready to call operations. State: " + state);
 			return false;
 		}
@@ -281,7 +232,7 @@ namespace Photon.Pun
 
 		private static bool IsFull(Room room)
 		{
-			return room.MaxPlayers > 0 && room.PlayerCount >= room.MaxPlayers;
+			return room.MaxPlayers > 0 && room.players.Count >= room.MaxPlayers;
 		}
 
 		private static bool EnterOfflineRoom(string roomName, Hashtable properties)
@@ -292,7 +243,7 @@ namespace Photon.Pun
 			}
 			Hashtable roomProperties = new Hashtable();
 			RoomInfo.Merge(roomProperties, properties);
-			Room room = new Room(string.IsNullOrEmpty(roomName) ? "offline room" : roomName, 1, roomProperties, null);
+			Room room = new Room(string.IsNullOrEmpty(roomName) ? "offline room" : roomName, 1, roomProperties);
 			room.Add(LocalPlayer);
 			CurrentRoom = room;
 			Callback<IMatchmakingCallbacks>(target => target.OnCreatedRoom());
@@ -319,8 +270,8 @@ namespace Photon.Pun
 		private static void LeaveServerRoom()
 		{
 			Room room = CurrentRoom;
+			// This client is master only of a room it is alone in, so leaving never hands the master on.
 			room.players.Remove(LocalPlayer);
-			if (room.masterClient == LocalPlayer) room.masterClient = room.players.Count > 0 ? room.players[0] : null;
 			if (room.players.Count == 0) serverRooms.Remove(room);
 		}
 
@@ -332,12 +283,6 @@ namespace Photon.Pun
 		{
 			SetRoomScene(levelName);
 			SceneManager.LoadScene(levelName);
-		}
-
-		public static void LoadLevel(int levelNumber)
-		{
-			SetRoomScene(levelNumber);
-			SceneManager.LoadScene(levelNumber);
 		}
 
 		private static void SetRoomScene(object level)

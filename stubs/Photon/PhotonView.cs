@@ -137,16 +137,8 @@ namespace Photon.Pun
 		{
 			MethodInfo[] found;
 			if (rpcMethods.TryGetValue((type, methodName), out found)) return found;
-			List<MethodInfo> list = new List<MethodInfo>();
-			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
-				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					// An override invoked through its base definition still runs the most derived body.
-					if (m.Name == methodName && m.IsDefined(typeof(PunRPC), false)
-						&& !list.Any(k => k.GetBaseDefinition().HasSameMetadataDefinitionAs(m.GetBaseDefinition())))
-						list.Add(m);
-				}
-			}
-			found = list.ToArray();
+			// The game's RPC methods are all public.
+			found = type.GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == methodName && m.IsDefined(typeof(PunRPC), false)).ToArray();
 			rpcMethods[(type, methodName)] = found;
 			return found;
 		}

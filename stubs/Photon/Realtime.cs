@@ -1,11 +1,10 @@
 // Stand-in for Photon Realtime's client types: state, rooms, players, room options and callback interfaces.
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
-using Photon.Pun;
 
 namespace Photon.Realtime
 {
-	public enum ClientState { PeerCreated, ConnectingToGameServer, ConnectedToMasterServer, JoinedLobby, Joined }
+	public enum ClientState { PeerCreated, ConnectingToGameServer, ConnectedToMasterServer, Joined }
 
 	public class AppSettings
 	{
@@ -16,9 +15,7 @@ namespace Photon.Realtime
 	{
 		internal int actorNumber;
 
-		public string NickName { get; set; } = "";
 		public Hashtable CustomProperties { get; } = new Hashtable();
-		public bool IsMasterClient { get { return PhotonNetwork.CurrentRoom != null && PhotonNetwork.CurrentRoom.masterClient == this; } }
 
 		public bool SetCustomProperties(Hashtable propertiesToSet)
 		{
@@ -27,21 +24,16 @@ namespace Photon.Realtime
 		}
 	}
 
-	// What the lobby lists: a snapshot holding only the room's lobby properties.
 	public class RoomInfo
 	{
-		protected int playerCount;
-
 		public string Name { get; }
 		public int MaxPlayers { get; }
 		public Hashtable CustomProperties { get; }
-		public virtual int PlayerCount { get { return playerCount; } }
 
-		internal RoomInfo(string name, int maxPlayers, int players, Hashtable properties)
+		internal RoomInfo(string name, int maxPlayers, Hashtable properties)
 		{
 			Name = name;
 			MaxPlayers = maxPlayers;
-			playerCount = players;
 			CustomProperties = properties;
 		}
 
@@ -60,16 +52,11 @@ namespace Photon.Realtime
 	{
 		internal readonly List<Player> players = new List<Player>();
 		internal Player masterClient;
-		internal bool isOpen = true, isVisible = true;
-		internal string[] lobbyKeys; // null: every property is listed
 		internal int nextActor = 1;
 
-		internal Room(string name, int maxPlayers, Hashtable properties, string[] lobbyKeys) : base(name, maxPlayers, 0, properties ?? new Hashtable())
+		internal Room(string name, int maxPlayers, Hashtable properties) : base(name, maxPlayers, properties)
 		{
-			this.lobbyKeys = lobbyKeys;
 		}
-
-		public override int PlayerCount { get { return players.Count; } }
 
 		public bool SetCustomProperties(Hashtable propertiesToSet)
 		{
@@ -82,15 +69,6 @@ namespace Photon.Realtime
 			player.actorNumber = nextActor++;
 			players.Add(player);
 			if (masterClient == null) masterClient = player;
-		}
-
-		internal RoomInfo LobbyInfo()
-		{
-			Hashtable listed = new Hashtable();
-			foreach (KeyValuePair<object, object> pair in CustomProperties)
-				if (lobbyKeys == null || System.Array.IndexOf(lobbyKeys, pair.Key as string) >= 0)
-					listed[pair.Key] = pair.Value;
-			return new RoomInfo(Name, MaxPlayers, PlayerCount, listed);
 		}
 	}
 

@@ -5,12 +5,9 @@ namespace Sparta
 {
 	public class LoginToBackend : MonoBehaviour
 	{
-		public string loggedInUser { get; private set; }
-
-		// Accepts any credentials: records who signed in and logs it.
+		// Accepts any credentials and logs who signed in.
 		public void Login(string username, string password)
 		{
-			loggedInUser = username;
 			Debug.Log("Signed in to the stand-in backend as " + username);
 		}
 	}

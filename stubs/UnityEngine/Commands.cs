@@ -125,8 +125,7 @@ namespace UnityEngine
 		{
 			if (rest.Length == 0)
 				return "usage: key KEY";
-			string name = rest.Length == 1 && char.IsDigit(rest[0]) ? "Alpha" + rest : rest;
-			if (char.IsDigit(name[0]) || !Enum.TryParse(name, true, out KeyCode key) || !Enum.IsDefined(typeof(KeyCode), key))
+			if (char.IsDigit(rest[0]) || !Enum.TryParse(rest, true, out KeyCode key) || !Enum.IsDefined(typeof(KeyCode), key))
 				return "unknown key " + rest;
 			Input.Press(key);
 			return "pressed " + key;
@@ -303,7 +302,7 @@ namespace UnityEngine
 			float bestDistance = DropRadius;
 			foreach (GameObject go in Live())
 			{
-				if (!Hittable(go) || !go.GetComponents<Collider>().Any(c => c.enabled) || Within(go, dragged))
+				if (!Hittable(go) || !go.GetComponents<Collider>().Any(c => c.enabled) || go.transform.IsChildOf(dragged.transform))
 					continue;
 				float distance = Vector3.Distance(go.transform.position, point);
 				if (distance <= bestDistance)
@@ -313,16 +312,6 @@ namespace UnityEngine
 				}
 			}
 			return best;
-		}
-
-		private static bool Within(GameObject go, GameObject root)
-		{
-			for (Transform t = go.transform; t != null; t = t.parent)
-			{
-				if (t.gameObject == root)
-					return true;
-			}
-			return false;
 		}
 
 		private static string Path(GameObject go)

@@ -15,14 +15,14 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, true, false) { }
 
-		public GameObject(string name, params Type[] components) : this(name, true, false)
+		// A RectTransform among the components takes the Transform's place.
+		public GameObject(string name, params Type[] components) : this(name, true, Array.IndexOf(components, typeof(RectTransform)) >= 0)
 		{
 			foreach (Type t in components)
-				AddComponent(t);
+				if (t != typeof(RectTransform))
+					AddComponent(t);
 		}
 
 		internal GameObject(string name, bool active, bool rect)
@@ -35,8 +35,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform => (Transform)components[0];
-
-		public GameObject gameObject => this;
 
 		public bool activeSelf => m_Active;
 
@@ -70,18 +68,7 @@ namespace UnityEngine
 			return c;
 		}
 
-		internal Component AddComponentRaw(Type type)
-		{
-			if (type == typeof(Transform))
-				return transform;
-			if (type == typeof(RectTransform))
-			{
-				if (transform is RectTransform r)
-					return r;
-				return RectTransform.Replace(transform);
-			}
-			return Attach((Component)Cloner.FillNulls(Activator.CreateInstance(type, true)));
-		}
+		internal Component AddComponentRaw(Type type) => Attach((Component)Cloner.FillNulls(Activator.CreateInstance(type, true)));
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -109,13 +96,7 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public T GetComponentInChildren<T>(bool includeInactive = false)
-		{
-			T[] all = GetComponentsInChildren<T>(includeInactive);
-			return all.Length > 0 ? all[0] : default;
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			var list = new List<T>();
 			Collect(list, true, includeInactive);
@@ -162,10 +143,12 @@ namespace UnityEngine
 		internal override bool Alive => !destroyed && go is not null && !go.destroyed;
 
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
 		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
+		public T GetComponentInChildren<T>(bool includeInactive)
+		{
+			T[] all = go.GetComponentsInChildren<T>(includeInactive);
+			return all.Length > 0 ? all[0] : default;
+		}
 	}
 
 	public class Behaviour : Component

@@ -6,7 +6,7 @@ using UnityEngine.Rendering;
 
 namespace UnityEngine.Rendering
 {
-	public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+	public enum ShadowCastingMode { Off, On }
 }
 
 namespace UnityEngine
@@ -49,11 +49,10 @@ namespace UnityEngine
 
 		List<AnimationEvent> events = new List<AnimationEvent>();
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-		internal readonly List<string> triggers = new List<string>();
 
 		// After SetBool/SetTrigger of parameter, delay seconds later, calls method on every component of
 		// this GameObject that has it; parameter null: once, when the animator starts.
-		public void AddEvent(string parameter, string method, float delay = 0f) =>
+		public void AddEvent(string parameter, string method, float delay) =>
 			events.Add(new AnimationEvent { parameter = parameter, method = method, delay = delay });
 
 		public void SetBool(string name, bool value)
@@ -66,7 +65,6 @@ namespace UnityEngine
 
 		public void SetTrigger(string name)
 		{
-			triggers.Add(name);
 			Fire(name);
 		}
 
@@ -90,13 +88,11 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		internal MaterialPropertyBlock propertyBlock;
-
 		public Material material { get; set; }
 		public bool enabled { get; set; } = true;
 		public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
 
-		public void SetPropertyBlock(MaterialPropertyBlock properties) => propertyBlock = properties;
+		public void SetPropertyBlock(MaterialPropertyBlock properties) { }
 	}
 
 	public class Collider : Component
@@ -116,10 +112,7 @@ namespace UnityEngine
 
 	public sealed class MaterialPropertyBlock
 	{
-		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-
-		public void SetColor(string name, Color value) => colors[name] = value;
-		public Color GetColor(string name) => colors.TryGetValue(name, out Color c) ? c : default;
+		public void SetColor(string name, Color value) { }
 	}
 
 	public sealed class Camera : Behaviour
@@ -132,8 +125,6 @@ namespace UnityEngine
 
 	public sealed class AudioSource : Behaviour
 	{
-		public bool isPlaying { get; private set; }
-
-		public void Play() => isPlaying = true;
+		public void Play() { }
 	}
 }

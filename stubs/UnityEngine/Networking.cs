@@ -22,7 +22,6 @@ namespace UnityEngine.Networking
 	public class UnityWebRequest : IDisposable
 	{
 		private readonly string url;
-		private bool sent;
 		internal AssetBundle bundle;
 
 		public string error { get; private set; }
@@ -35,8 +34,6 @@ namespace UnityEngine.Networking
 		// Done at once: the bundle is read (or the error set) before this returns.
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
-			if (sent) throw new InvalidOperationException("UnityWebRequest has already been sent; its parameters cannot be modified");
-			sent = true;
 			string data = Download();
 			if (data != null) {
 				bundle = AssetBundle.FromJson(data, Path.GetFileName(new Uri(url).AbsolutePath));
@@ -45,6 +42,7 @@ namespace UnityEngine.Networking
 			return new UnityWebRequestAsyncOperation();
 		}
 
+		// A URL that the WEB_ROOT_MAP setting maps is read from its folder; any other goes to the real address.
 		private string Download()
 		{
 			string path = MappedPath(url);
@@ -57,32 +55,19 @@ namespace UnityEngine.Networking
 				using (HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) })
 					return client.GetStringAsync(url).GetAwaiter().GetResult();
 			} catch (Exception e) {
-				HttpRequestException http = e as HttpRequestException;
-				error = http != null && http.StatusCode != null
-					? "HTTP/1.1 " + (int)http.StatusCode + " " + http.StatusCode
-					: "Cannot connect to destination host (" + e.Message + ")";
+				error = "Cannot connect to destination host (" + e.Message + ")";
 				return null;
 			}
 		}
 
-		// WEB_ROOT_MAP = "<url prefix>=<folder>;..." : the longest matching prefix maps the URL's rest under its folder.
+		// WEB_ROOT_MAP = "<url prefix>=<folder>": the prefix maps the URL's rest under the folder.
 		private static string MappedPath(string url)
 		{
 			string map = Environment.GetEnvironmentVariable("WEB_ROOT_MAP");
-			if (string.IsNullOrEmpty(map)) return null;
-			string bestPrefix = null, bestFolder = null;
-			foreach (string pair in map.Split(';', StringSplitOptions.RemoveEmptyEntries)) {
-				int split = pair.IndexOf('=');
-				if (split <= 0) continue;
-				string prefix = pair.Substring(0, split).Trim();
-				if (url.StartsWith(prefix, StringComparison.Ordinal) && (bestPrefix == null || prefix.Length > bestPrefix.Length)) {
-					bestPrefix = prefix;
-					bestFolder = pair.Substring(split + 1).Trim();
-				}
-			}
-			if (bestPrefix == null) return null;
-			string rest = Uri.UnescapeDataString(url.Substring(bestPrefix.Length)).TrimStart('/');
-			return Path.Combine(bestFolder, rest);
+			int split = map == null ? -1 : map.IndexOf('=');
+			if (split <= 0 || !url.StartsWith(map.Substring(0, split), StringComparison.Ordinal)) return null;
+			string rest = Uri.UnescapeDataString(url.Substring(split)).TrimStart('/');
+			return Path.Combine(map.Substring(split + 1), rest);
 		}
 
 		public void Dispose()

@@ -75,8 +75,6 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-
 		public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Cloner.FillNulls(Activator.CreateInstance(type, true));
 	}
 
@@ -210,7 +208,7 @@ namespace UnityEngine
 				case null:
 					return null;
 				case Object o:
-					return map != null && map.TryGetValue(o, out Object mapped) ? mapped : o;
+					return map.TryGetValue(o, out Object mapped) ? mapped : o;
 				case string _:
 					return v;
 				case UnityEventBase e:

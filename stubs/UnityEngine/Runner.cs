@@ -199,11 +199,11 @@ namespace UnityEngine
 			}
 		}
 
-		internal static object Invoke(object target, MethodInfo m, object[] args = null)
+		internal static object Invoke(object target, MethodInfo m)
 		{
 			try
 			{
-				return m.Invoke(target, args);
+				return m.Invoke(target, null);
 			}
 			catch (TargetInvocationException e)
 			{
@@ -335,29 +335,25 @@ namespace UnityEngine
 					b.onEnabled = false;
 					Call(b, "OnDisable");
 				}
-				if (b.awoken)
-					Call(b, "OnDestroy");
 				(b as MonoBehaviour)?.KillCoroutines();
 			}
 			c.destroyed = true;
 		}
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public class AsyncOperation : YieldInstruction
+	public class AsyncOperation
 	{
-		public virtual bool isDone { get; protected internal set; }
+		public bool isDone { get; protected internal set; }
 		public bool allowSceneActivation { get; set; } = true;
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal readonly MonoBehaviour owner;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();

@@ -10,8 +10,6 @@ namespace UnityEngine.SceneManagement
 		static int pending = -1;
 		static readonly List<(int index, AsyncOperation op)> pendingAsync = new List<(int, AsyncOperation)>();
 
-		public static event Action<int> sceneLoaded;
-
 		public static int activeSceneIndex { get; private set; } = -1;
 
 		public static void Register(int buildIndex, string name, Action build) => scenes[buildIndex] = (name, build);
@@ -75,9 +73,6 @@ namespace UnityEngine.SceneManagement
 					Lifecycle.DestroyNow(go);
 			activeSceneIndex = index;
 			Lifecycle.Guard(() => Runner.Defer(scenes[index].build));
-			if (sceneLoaded != null)
-				foreach (Action<int> handler in sceneLoaded.GetInvocationList())
-					Lifecycle.Guard(() => handler(index));
 		}
 
 		internal static void ResetState()
@@ -108,7 +103,7 @@ namespace UnityEngine
 			GameObject go = (GameObject)Load(path);
 			if (go == null)
 				return null;
-			return go as T ?? (typeof(Component).IsAssignableFrom(typeof(T)) ? go.GetComponent<T>() : null);
+			return go as T ?? go.GetComponent<T>();
 		}
 	}
 }

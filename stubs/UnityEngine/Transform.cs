@@ -113,23 +113,5 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class RectTransform : Transform
-	{
-		// Unity swaps the Transform for a RectTransform when one is added.
-		internal static RectTransform Replace(Transform old)
-		{
-			var r = new RectTransform
-			{
-				m_LocalPosition = old.m_LocalPosition, m_LocalRotation = old.m_LocalRotation,
-				m_Parent = old.m_Parent, children = old.children, go = old.go,
-			};
-			foreach (Transform child in r.children)
-				child.m_Parent = r;
-			if (r.m_Parent != null)
-				r.m_Parent.children[r.m_Parent.children.IndexOf(old)] = r;
-			old.go.components[0] = r;
-			old.destroyed = true;
-			return r;
-		}
-	}
+	public sealed class RectTransform : Transform { }
 }

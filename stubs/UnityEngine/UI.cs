@@ -39,8 +39,6 @@ namespace UnityEngine.UI
 
 		public void OnPointerClick(PointerEventData eventData)
 		{
-			if (eventData.button != PointerEventData.InputButton.Left)
-				return;
 			if (interactable && enabled && gameObject.activeInHierarchy)
 				m_OnClick.Invoke();
 		}
