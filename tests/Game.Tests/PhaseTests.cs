@@ -32,8 +32,9 @@ public class PhaseTests
 		});
 		Assert.DoesNotContain("Exception", log);
 
+		int discount = AI.BuyFromMarketUtility.GetDiscountForPlayer(human) + played.Discount;
 		human.hand.cardCloseUp.ExamineCard(played);
-		Click("Upgrade for " + System.Math.Max(bought.Cost - played.Discount, 0) + " crystals");
+		Click("Upgrade for " + System.Math.Max(bought.Cost - discount, 0) + " crystals");
 		Assert.IsType<BuyReplaceOrdersPhase>(State.currentPhase);
 		Assert.NotNull(played.slots[bought.UpgradeSlotIndex].upgrade);
 	}
