@@ -44,6 +44,10 @@ static class GameBoot
 		for (int i = 0; i < bots; i++)
 			Click("More Bots");
 		Click("Play");
+		// Persistent's shuffle seed comes from the clock; the tests fix it so that hands repeat.
+		Assert.True(Runner.RunUntil(() => Persistent.data, 1f));
+		typeof(Persistent).GetField("_seed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+			.SetValue(Persistent.data, 1);
 		Assert.True(Runner.RunUntil(() => Scene.data && State.currentPhase is SetupPhase && Human && Human.flagship, 10f));
 		Runner.Wait(0.5f);
 		Click(Human.flagship.name);
