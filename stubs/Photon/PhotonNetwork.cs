@@ -172,6 +172,8 @@ namespace Photon.Pun
 			Hashtable properties = new Hashtable();
 			RoomInfo.Merge(properties, roomOptions.CustomRoomProperties);
 			Room room = new Room(roomName, roomOptions.MaxPlayers, properties);
+			room.isVisible = roomOptions.IsVisible;
+			room.lobbyKeys = roomOptions.CustomRoomPropertiesForLobby;
 			serverRooms.Add(room);
 			EnterRoom(room, true);
 			return true;
@@ -200,6 +202,18 @@ namespace Photon.Pun
 				Callback<IMatchmakingCallbacks>(target => target.OnJoinRandomFailed(32760, "No match found"));
 			else
 				EnterRoom(room, false);
+			return true;
+		}
+
+		// The lobby lists the server's visible rooms, each with the properties its host shows in the lobby.
+		public static bool JoinLobby()
+		{
+			if (!ReadyForMatchmaking("JoinLobby")) return false;
+			Callback<ILobbyCallbacks>(target => target.OnJoinedLobby());
+			List<RoomInfo> list = new List<RoomInfo>();
+			foreach (Room room in serverRooms)
+				if (room.isVisible) list.Add(room.LobbyInfo());
+			Callback<ILobbyCallbacks>(target => target.OnRoomListUpdate(list));
 			return true;
 		}
 
