@@ -1,6 +1,6 @@
 /*
  * Bid entry for the local player: raise or lower the amount between zero and the crystals held.
- * The bid phase's done option calls CompleteBid, which reports the amount once and closes the
+ * The bid phase's done option calls CompleteBid, which reports the amount and closes the
  * panel.
  */
 using UnityEngine;
@@ -13,7 +13,6 @@ public class BidUI : MonoBehaviour
 	public System.Action<int, Player> onCompleteBid;
 
 	private int _amount = 0;
-	private bool _completed = false;
 
 	private void Start()
 	{
@@ -36,10 +35,6 @@ public class BidUI : MonoBehaviour
 
 	public void CompleteBid()
 	{
-		if (_completed)
-			return;
-
-		_completed = true;
 		_amount = Mathf.Min(_amount, MaxBid);
 		onCompleteBid?.Invoke(_amount, Player.current);
 		Destroy(gameObject);

@@ -15,7 +15,6 @@ public class CalculateBidUI : MonoBehaviour
 	public System.Action acknowledgedEvent;
 
 	private List<CalculateBidUIEntry> _entries = new List<CalculateBidUIEntry>();
-	private bool _acknowledged = false;
 
 	public List<CalculateBidUIEntry> entries
 	{
@@ -32,10 +31,6 @@ public class CalculateBidUI : MonoBehaviour
 
 	public void Acknowledge()
 	{
-		if (_acknowledged)
-			return;
-
-		_acknowledged = true;
 		acknowledgedEvent?.Invoke();
 		Destroy(gameObject);
 	}

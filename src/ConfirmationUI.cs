@@ -10,21 +10,14 @@ public class ConfirmationUI : MonoBehaviour
 
 	public System.Action onConfirmed;
 
-	private bool _answered = false;
-
 	public void Confirm()
 	{
-		if (_answered)
-			return;
-
-		_answered = true;
 		onConfirmed?.Invoke();
 		Destroy(gameObject);
 	}
 
 	public void Cancel()
 	{
-		_answered = true;
 		Destroy(gameObject);
 	}
 }

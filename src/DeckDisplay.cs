@@ -99,9 +99,6 @@ public class DeckDisplay : MonoBehaviourPun {
 	}
 
 	public CardDisplay RemoveCardBase(int index) {
-		if (index < 0 || index >= cards.Count)
-			return null;
-
 		CardDisplay card = cards[index];
 		cards.RemoveAt(index);
 
@@ -146,9 +143,6 @@ public class DeckDisplay : MonoBehaviourPun {
 	}
 
 	public void Shuffle() {
-		if (_random == null)
-			_random = new System.Random(photonView.ViewID);
-
 		cards = cards.Shuffle(_random);
 		RegenerateDeck();
 

@@ -20,7 +20,6 @@ public class EndGameUI : MonoBehaviour
 	public UnityEvent onFinishedDismissing = new UnityEvent();
 
 	private ExitGameState _exitGameState;
-	private bool _dismissing = false;
 
 	protected virtual void Awake()
 	{
@@ -45,10 +44,6 @@ public class EndGameUI : MonoBehaviour
 
 	public void Dismiss()
 	{
-		if (_dismissing)
-			return;
-
-		_dismissing = true;
 		animator.SetTrigger("dismiss");
 	}
 

@@ -22,9 +22,10 @@ public class LockDiscardEffect : OrderEffect
 
     public override void OnDiscarded()
     {
-        if (opponent)
+        if (opponent && opponent.lockedDiscard)
         {
             opponent.lockedDiscard = false;
+            opponent = null;
         }
     }
 }

@@ -14,13 +14,6 @@ public class ModuleConfiguration : MonoBehaviour
 
 	private void Awake()
 	{
-		// Only the first configuration is kept, as with Persistent.
-		if (details)
-		{
-			DestroyImmediate(gameObject);
-			return;
-		}
-
 		details = this;
 		DontDestroyOnLoad(gameObject);
 	}

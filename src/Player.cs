@@ -31,7 +31,7 @@ public class Player : MonoBehaviourPun, IPunInstantiateMagicCallback
 		get { return _discardLocks > 0; }
 		set
 		{
-			_discardLocks = Mathf.Max(0, _discardLocks + (value ? 1 : -1));
+			_discardLocks += value ? 1 : -1;
 		}
 	}
 

@@ -258,7 +258,6 @@ public static partial class Program
 	static BidUI BidPrefab()
 	{
 		BidUI bid = Ui("Bid UI").gameObject.AddComponent<BidUI>();
-		Label("Title", bid.transform, "Your bid");
 		bid.amountLabel = Label("Amount", bid.transform, "0");
 		Listen(Button("Lower Bid", bid.transform, "-").onClick, bid, "DecreaseBid");
 		Listen(Button("Raise Bid", bid.transform, "+").onClick, bid, "IncreaseBid");

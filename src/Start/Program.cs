@@ -69,7 +69,6 @@ public static partial class Program
 	{
 		Transform canvas = Canvas("Menu Canvas");
 		canvas.gameObject.AddComponent<ResetDefaults>();
-		Label("Title", canvas, "Airship Captains");
 
 		LoadLevel loader = canvas.gameObject.AddComponent<LoadLevel>();
 		SetPrefInt tutorialPref = canvas.gameObject.AddComponent<SetPrefInt>();

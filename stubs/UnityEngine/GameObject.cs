@@ -128,7 +128,7 @@ namespace UnityEngine
 				Lifecycle.Invoke(c, m);
 			}
 			if (!found)
-				Debug.LogError("SendMessage " + methodName + " has no receiver on " + m_Name + "!");
+				Debug.LogError("No component of " + m_Name + " has a method " + methodName + " to call.");
 		}
 	}
 
@@ -179,7 +179,7 @@ namespace UnityEngine
 				throw new ArgumentNullException(nameof(routine));
 			if (!Alive || !go.activeInHierarchy)
 			{
-				Debug.LogError("Coroutine couldn't be started because the game object '" + (go is null ? "" : go.m_Name) + "' is inactive!");
+				Debug.LogError("A coroutine cannot start on " + (go is null ? "" : go.m_Name) + " while it is inactive.");
 				return null;
 			}
 			var c = new Coroutine(this, routine);

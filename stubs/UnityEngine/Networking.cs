@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Networking's asset bundle download (URLs under WEB_ROOT_MAP prefixes read local files).
 using System;
 using System.IO;
-using System.Net.Http;
 
 namespace UnityEngine.Networking
 {
@@ -37,27 +36,18 @@ namespace UnityEngine.Networking
 			string data = Download();
 			if (data != null) {
 				bundle = AssetBundle.FromJson(data, Path.GetFileName(new Uri(url).AbsolutePath));
-				if (bundle == null) error = "Failed to decompress data for the AssetBundle '" + url + "'.";
+				if (bundle == null) error = "The file at " + url + " is not an asset bundle.";
 			}
 			return new UnityWebRequestAsyncOperation();
 		}
 
-		// A URL that the WEB_ROOT_MAP setting maps is read from its folder; any other goes to the real address.
+		// A URL that the WEB_ROOT_MAP setting maps is read from its folder; any other has no host that answers.
 		private string Download()
 		{
 			string path = MappedPath(url);
-			if (path != null) {
-				if (File.Exists(path)) return File.ReadAllText(path);
-				error = "HTTP/1.1 404 Not Found";
-				return null;
-			}
-			try {
-				using (HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) })
-					return client.GetStringAsync(url).GetAwaiter().GetResult();
-			} catch (Exception e) {
-				error = "Cannot connect to destination host (" + e.Message + ")";
-				return null;
-			}
+			if (path != null && File.Exists(path)) return File.ReadAllText(path);
+			error = path == null ? "No host answers at " + url : "Nothing is found at " + url;
+			return null;
 		}
 
 		// WEB_ROOT_MAP = "<url prefix>=<folder>": the prefix maps the URL's rest under the folder.

@@ -90,7 +90,7 @@ namespace UnityEngine
 		internal static Object Clone(Object original, Vector3? position = null, Quaternion? rotation = null)
 		{
 			if (original is null || !original.Alive)
-				throw new ArgumentException("The Object you want to instantiate is null.");
+				throw new ArgumentException("Instantiate was given no object to copy.");
 			if (original is GameObject || original is Component)
 			{
 				GameObject srcRoot = original as GameObject ?? ((Component)original).gameObject;

@@ -303,7 +303,7 @@ namespace UnityEngine
 					DestroyTree(go);
 					break;
 				case Transform t:
-					Debug.LogError("Destroying the transform component is not allowed: destroy the GameObject " + t.name + ".");
+					Debug.LogError("A transform goes only with its GameObject: " + t.name + " stays.");
 					break;
 				case Component c:
 					DestroyComponent(c);

@@ -36,7 +36,7 @@ namespace UnityEngine.SceneManagement
 			foreach (var pair in scenes)
 				if (pair.Value.name == name)
 					return pair.Key;
-			Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been registered.");
+			Debug.LogError("No scene named " + name + " is registered.");
 			return -1;
 		}
 

@@ -71,9 +71,6 @@ public class DeckTests
 		botDeck.RemoveCardFromDeck(inHand.photonView.ViewID);
 		Assert.Equal(4, botDeck.cards.Count);
 		Assert.Same(Bot.hand, inHand.inHand);
-		Assert.Null(botDeck.RemoveCardBase(-1));
-		Assert.Null(botDeck.RemoveCardBase(4));
-		Assert.Equal(4, botDeck.cards.Count);
 	}
 
 	[Fact]
@@ -82,32 +79,28 @@ public class DeckTests
 		ToDealtHands();
 		Hand hand = Human.hand;
 		CloseUp closeUp = hand.cardCloseUp;
-		Assert.Equal(1, closeUp.maxToExamine);
-		closeUp.maxToExamine = 2;
-		CardDisplay first = hand.cards[0], second = hand.cards[1], third = hand.cards[2];
+		CardDisplay first = hand.cards[0], second = hand.cards[1];
 		List<CardDisplay> dismissed = new List<CardDisplay>();
 		closeUp.dismissEvent.AddListener((c, card) => dismissed.Add(card));
 
 		closeUp.ExamineCard(first);
 		Assert.Equal(StateType.CardCloseUp, first.CurrentState.type);
 		Assert.Same(closeUp.transform, first.transform.parent);
-		closeUp.ExamineCard(second);
-		Assert.Empty(dismissed);
 
-		closeUp.ExamineCard(third);
-		Assert.Equal(new[] { second, third }, closeUp.examiningCards);
+		closeUp.ExamineCard(second);
+		Assert.Equal(new[] { second }, closeUp.examiningCards);
 		Assert.Equal(new[] { first }, dismissed);
 		Assert.Equal(StateType.Hand, first.CurrentState.type);
 		Assert.Same(hand.cardsParent, first.transform.parent);
 
 		// Examining a held card again puts it back.
-		closeUp.ExamineCard(third);
-		Assert.Equal(new[] { second }, closeUp.examiningCards);
-		Assert.Equal(StateType.Hand, third.CurrentState.type);
+		closeUp.ExamineCard(second);
+		Assert.Empty(closeUp.examiningCards);
+		Assert.Equal(StateType.Hand, second.CurrentState.type);
 
 		// Dismissing a card that is not held does nothing.
 		closeUp.DismissCard(first);
-		Assert.Equal(new[] { first, third }, dismissed);
+		Assert.Equal(new[] { first, second }, dismissed);
 	}
 
 	[Fact]

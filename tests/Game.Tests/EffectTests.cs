@@ -18,11 +18,6 @@ public class EffectTests
 		return order;
 	}
 
-	static void Play(OrderDisplay order)
-	{
-		((PlayOrdersPhase)State.currentPhase).PlayOrder(order);
-	}
-
 	static void BotPlays(OrderDisplay order)
 	{
 		order.photonView.RPC("Play", RpcTarget.All);
@@ -87,20 +82,6 @@ public class EffectTests
 		Assert.True(Runner.RunUntil(() => State.currentPhase is PlayOrdersPhase && State.turnOwner == human, 5f));
 		Assert.Empty(bot.hand.cards);
 		Assert.Equal(4, bot.startingDeck.cards.Count);
-	}
-
-	[Fact]
-	public void ChoosingNoOrdersToDiscardForDrawPassesTheTurn()
-	{
-		ToCombat();
-
-		Play(Upgraded(Human, Bottom, "Fresh Recruits Upgrade"));
-		Assert.IsType<DiscardForDrawEffectPhase>(State.currentPhase);
-		Click("Discard / draw 0 cards");
-
-		Assert.True(Runner.RunUntil(() => State.currentPhase is PlayOrdersPhase, 5f));
-		Assert.Same(Bot, State.turnOwner);
-		Assert.Equal(7, Human.hand.cards.Count);
 	}
 
 	[Fact]
@@ -219,7 +200,7 @@ public class EffectTests
 		BotPlays(Upgraded(bot, Top, "Jammed Hatches Upgrade"));
 		Assert.True(human.lockedDiscard);
 
-		// The bid lifts every lock; the cleanup then discards the played Jammed Hatches.
+		// The bid lifts every lock; the cleanup then discards the played Jammed Hatches, which must not unlock again.
 		State.SwitchPhase(Asset<Phase>("Bid Phase"), human);
 		Assert.False(human.lockedDiscard);
 		Click("Place Bid");

@@ -12,7 +12,7 @@ static class GameBoot
 	public static Player Human => Player.current;
 	public static Player Bot => Scene.data.players.First(p => p is AIPlayer);
 
-	static string RepoRoot()
+	public static string RepoRoot()
 	{
 		string dir = AppContext.BaseDirectory;
 		while (!Directory.Exists(Path.Combine(dir, "AssetBundles")))
@@ -25,6 +25,11 @@ static class GameBoot
 		StringWriter output = new StringWriter();
 		Commands.Execute("click " + name, output);
 		Assert.StartsWith("clicked", output.ToString());
+	}
+
+	public static void Play(OrderDisplay order)
+	{
+		((PlayOrdersPhase)State.currentPhase).PlayOrder(order);
 	}
 
 	// All hands dealt (8 orders each, 4 left in each order deck), still in the draw phase; a seed

@@ -18,11 +18,6 @@ public class OrderTests
 		return State.attacker == player ? player.attackBonuses : player.defenseBonuses;
 	}
 
-	static void Play(OrderDisplay order)
-	{
-		((PlayOrdersPhase)State.currentPhase).PlayOrder(order);
-	}
-
 	[Fact]
 	public void CostAndUpgradeSlotFollowTheFirstUpgradeAndDiscountSumsAllSlots()
 	{

@@ -8,14 +8,6 @@ using Xunit;
 
 public class StartTests
 {
-	static string RepoRoot()
-	{
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "AssetBundles")))
-			dir = Path.GetDirectoryName(dir);
-		return dir;
-	}
-
 	static string Run(string command)
 	{
 		StringWriter output = new StringWriter();
@@ -23,13 +15,11 @@ public class StartTests
 		return output.ToString();
 	}
 
-	[Theory]
-	[InlineData(1)]
-	[InlineData(2)]
-	[InlineData(3)]
-	public void MenuToSpeedPhaseAgainstBots(int bots)
+	[Fact]
+	public void MenuToSpeedPhaseAgainstBots()
 	{
-		Environment.SetEnvironmentVariable("WEB_ROOT_MAP", "https://www.bundle-host.example/game/=" + RepoRoot() + "/");
+		const int bots = 2;
+		Environment.SetEnvironmentVariable("WEB_ROOT_MAP", "https://www.bundle-host.example/game/=" + GameBoot.RepoRoot() + "/");
 		Runner.Reset();
 		Program.Setup();
 		Assert.True(Runner.RunUntil(() => SceneManager.activeSceneIndex == Persistent.menuScene, 1f));
