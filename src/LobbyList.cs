@@ -66,7 +66,7 @@ public class LobbyList : MonoBehaviour, ILobbyCallbacks, IMatchmakingCallbacks
 			int.TryParse((string) game.CustomProperties["curP"], out curParticipants);
 
 			int gameTypeDropdownValue = gameTypeDropdown.value;
-			int.TryParse((string) game.CustomProperties["gType"], out gameTypeDropdownValue);
+			gameTypeDropdownValue = game.CustomProperties["gType"] is int gType ? gType : 0;
 
 			int maxParticipantsFilter = _spectating ? 10 : maxParticipants;
 			int minParticipantsFilter = (_spectating) ? 1 : 0;
@@ -136,7 +136,7 @@ public class LobbyList : MonoBehaviour, ILobbyCallbacks, IMatchmakingCallbacks
 
 		print("Creating room");
 
-		string[] filterProps = new string[] {"name", "pwd", "maxP", "curP", "forbidS", "disconnected"};
+		string[] filterProps = new string[] {"name", "pwd", "maxP", "curP", "forbidS", "disconnected", "gType"};
 
 		ExitGames.Client.Photon.Hashtable customProps =
 			new ExitGames.Client.Photon.Hashtable();
@@ -145,6 +145,7 @@ public class LobbyList : MonoBehaviour, ILobbyCallbacks, IMatchmakingCallbacks
 		customProps.Add("pwd", passwordInput.text.Trim());
 		customProps.Add("maxP", PlayerPrefs.GetInt("maxParticipants", 2).ToString());
 		customProps.Add("curP", "0");
+		customProps.Add("gType", gameTypeDropdown.value);
 
 		PhotonNetwork.CreateRoom(PhotonNetwork.NickName,
 			new RoomOptions {IsVisible = true, IsOpen = true, MaxPlayers = 99, CustomRoomProperties = customProps, CustomRoomPropertiesForLobby = filterProps});
@@ -188,6 +189,7 @@ public class LobbyList : MonoBehaviour, ILobbyCallbacks, IMatchmakingCallbacks
 
 	public void OnCreateRoomFailed(short returnCode, string message)
 	{
+		_loading = false;
 		print("Failed to create room!");
 	}
 

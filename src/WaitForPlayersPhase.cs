@@ -29,7 +29,7 @@ public class WaitForPlayersPhase : Phase
 		if (PhotonNetwork.OfflineMode) { return; }
 
 		int current = Scene.data.humanPlayers.Count;
-		int max = PhotonNetwork.CurrentRoom.MaxPlayers;
+		int max = Scene.data.MaxParticipants > 0 ? Scene.data.MaxParticipants : PhotonNetwork.CurrentRoom.MaxPlayers;
 
 		if (current < max)
 		{

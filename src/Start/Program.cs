@@ -62,6 +62,14 @@ public static partial class Program
 		logIn.username = "Captain";
 		logIn.password = "captain";
 
+		// The menu opens once signed in (DebugLogIn names the player as it signs in).
+		logIn.StartCoroutine(MenuWhenSignedIn());
+	}
+
+	static System.Collections.IEnumerator MenuWhenSignedIn()
+	{
+		while (PlayerPrefs.GetString("onlineName", "") == "")
+			yield return null;
 		SceneManager.LoadScene(Persistent.menuScene);
 	}
 
@@ -77,8 +85,18 @@ public static partial class Program
 		SetPrefInt botsPref = canvas.gameObject.AddComponent<SetPrefInt>();
 		botsPref.prefName = "botPlayers";
 
-		Setting(canvas, "Bots", "botPlayers", 0, 0, 3);
-		IncrementSetting humans = Setting(canvas, "Players Online", "maxParticipants", 2, 2, 4);
+		// Signed in: the Lobby opens.
+		SetPrefInt onlinePref = canvas.gameObject.AddComponent<SetPrefInt>();
+		onlinePref.prefName = "online";
+		if (PlayerPrefs.GetString("onlineName", "") != "")
+			onlinePref.SetPref(1);
+
+		// Bots and players online share the four seats (flagships and seat rotations).
+		IncrementSetting bots = Setting(canvas, "Bots", "botPlayers", 0, 0, 4);
+		IncrementSetting humans = Setting(canvas, "Players Online", "maxParticipants", 2, 1, 4);
+		bots.includeOtherSettingInMinMax = humans;
+		humans.includeOtherSettingInMinMax = bots;
+
 		Button play = Button("Play", canvas, "Play");
 		Button tutorial = Button("Tutorial", canvas, "Tutorial");
 
@@ -94,7 +112,7 @@ public static partial class Program
 		matchmaker.numHumanPlayers = humans;
 		matchmaker.hostPrivateGameNameInput = Field("Host Name", online);
 		matchmaker.joinPrivateGameNameInput = Field("Join Name", online);
-		matchmaker.hostGameTypeDropdown = Ui("Game Type", online).gameObject.AddComponent<TMP_Dropdown>();
+		matchmaker.hostGameTypeDropdown = GameTypes(online);
 		matchmaker.levelToLoad = gameSceneName;
 		matchmaker.builderLocation = loading;
 		matchmaker.loadingPrefab = network.loadingPrefab;
@@ -132,13 +150,26 @@ public static partial class Program
 		list.inProgressCount = Label("In Progress", canvas, "0");
 		list.publicGameNameInput = Field("Game Name", canvas);
 		list.passwordInput = Field("Password", canvas);
-		list.gameTypeDropdown = Ui("Game Type", canvas).gameObject.AddComponent<TMP_Dropdown>();
+		list.gameTypeDropdown = GameTypes(canvas);
 		list.ping = canvas.gameObject.AddComponent<AudioSource>();
 		list.levelToLoad = gameSceneName;
 		Listen(Button("Host", canvas, "Host").onClick, list, "HostGame");
 
+		// Connects as the menu does, then joins the lobby, which lists the games.
+		ConnectToPhoton network = canvas.gameObject.AddComponent<ConnectToPhoton>();
+		network.builderLocation = Ui("Loading", canvas);
+		network.loadingPrefab = Asset<Builder>("Progress Indicator");
+		list.StartCoroutine(JoinLobby(network));
+
 		LeaveLobby leave = canvas.gameObject.AddComponent<LeaveLobby>();
 		Listen(Button("Back", canvas, "Back").onClick, leave, "Leave");
+	}
+
+	// As a Start would: after the scene's objects are enabled (LobbyList registers its callbacks).
+	static System.Collections.IEnumerator JoinLobby(ConnectToPhoton network)
+	{
+		yield return null;
+		yield return network.Connect(() => PhotonNetwork.JoinLobby());
 	}
 
 	static void BuildRestart()
@@ -161,6 +192,14 @@ public static partial class Program
 		Button("Fewer " + title, row, "-").onClick.AddListener(() => setting.Increment(-1));
 		Button("More " + title, row, "+").onClick.AddListener(() => setting.Increment(1));
 		return setting;
+	}
+
+	// The game types in GameTypeEnum order, as LobbyList names them.
+	static TMP_Dropdown GameTypes(Transform parent)
+	{
+		TMP_Dropdown dropdown = Ui("Game Type", parent).gameObject.AddComponent<TMP_Dropdown>();
+		dropdown.AddOptions(new System.Collections.Generic.List<string> { "Race for the Throne", "Total War" });
+		return dropdown;
 	}
 
 	#endregion

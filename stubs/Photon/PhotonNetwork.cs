@@ -132,6 +132,8 @@ namespace Photon.Pun
 								properties[property.Name] = PropertyValue(property.Value);
 						int maxPlayers = entry.TryGetProperty("maxPlayers", out value) ? value.GetInt32() : 0;
 						Room room = new Room(entry.GetProperty("name").GetString(), maxPlayers, properties);
+						// The lobby sees all of the file's properties.
+						room.lobbyKeys = new List<object>(properties.Keys).ConvertAll(key => key.ToString()).ToArray();
 						int playerCount = entry.TryGetProperty("playerCount", out value) ? value.GetInt32() : 0;
 						// The other host's players are in the room but never send anything.
 						for (int i = 0; i < playerCount; i++) room.Add(new Photon.Realtime.Player());

@@ -25,7 +25,11 @@ namespace TMPro
 	public class TMP_Dropdown : Selectable
 	{
 		[SerializeField] private int m_Value;
+		// The entries' texts; the value is an index into them.
+		internal System.Collections.Generic.List<string> options = new System.Collections.Generic.List<string>();
 
 		public int value { get => m_Value; set => m_Value = value; }
+
+		public void AddOptions(System.Collections.Generic.List<string> texts) => options.AddRange(texts);
 	}
 }

@@ -151,6 +151,8 @@ namespace UnityEngine
 			GameObject found = Find(name, g => g.GetComponent<TMP_Dropdown>() != null, false);
 			if (found == null)
 				return "no dropdown " + name;
+			if (index >= found.GetComponent<TMP_Dropdown>().options.Count)
+				return "no entry " + index + " in " + name;
 			found.GetComponent<TMP_Dropdown>().value = index;
 			return "picked " + index + " in " + name;
 		}
@@ -170,7 +172,7 @@ namespace UnityEngine
 					else if (c is TMP_InputField field)
 						inputs.Add(go.name + " = \"" + field.text + "\"");
 					else if (c is TMP_Dropdown dropdown)
-						inputs.Add(go.name + " = " + dropdown.value);
+						inputs.Add(go.name + " = " + dropdown.value + " (" + string.Join(" | ", dropdown.options) + ")");
 				}
 			}
 			if (inputs.Count > 0)
