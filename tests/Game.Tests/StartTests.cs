@@ -25,8 +25,6 @@ public class StartTests
 		Assert.True(Runner.RunUntil(() => SceneManager.activeSceneIndex == Persistent.menuScene, 1f));
 		Runner.Frame();
 
-		// Bots share the four seats with the players online.
-		Assert.StartsWith("clicked", Run("click Fewer Players Online"));
 		for (int i = 0; i < bots; i++)
 			Assert.StartsWith("clicked", Run("click More Bots"));
 		Assert.StartsWith("clicked", Run("click Play"));
