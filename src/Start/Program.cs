@@ -113,8 +113,13 @@ public static partial class Program
 			loader.Load(gameScene);
 		});
 
-		Listen(Button("Host", online, "Host").onClick, matchmaker, "HostButtonClicked");
-		Listen(Button("Join", online, "Join").onClick, matchmaker, "JoinButtonClicked");
+		// Going online leaves the tutorial, as Play does.
+		Button host = Button("Host", online, "Host");
+		host.onClick.AddListener(() => tutorialPref.SetPref(0));
+		Listen(host.onClick, matchmaker, "HostButtonClicked");
+		Button join = Button("Join", online, "Join");
+		join.onClick.AddListener(() => tutorialPref.SetPref(0));
+		Listen(join.onClick, matchmaker, "JoinButtonClicked");
 
 		Button lobby = Button("Lobby", online, "Lobby");
 		lobby.onClick.AddListener(() => loader.Load(lobbyScene));
