@@ -13,7 +13,7 @@ public class BidPhase : Phase {
     public ConditionalOption doneOption;
 
     public override void StartPhase() {
-        Player.current.photonView.RPC("SetArgs", RpcTarget.All, "");
+        GameState.ClearArgs();
         foreach (var player in Scene.data.players) {
             player.purchasedThisPhase = false;
             player.ForceUnlockDiscard();

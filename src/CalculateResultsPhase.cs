@@ -82,7 +82,7 @@ public class CalculateResultsPhase : Phase {
 
             repText += "!";
             _resultsUi.reputationLabel.text = repText;
-            _resultsUi.dmgTween.end = -dmg;
+            _resultsUi.dmgTween.end = -Mathf.Max(dmg, 0);
         } else {
             _resultsUi.hitResultLabel.text = missText;
             _resultsUi.hitResultLabel.color = Color.green;

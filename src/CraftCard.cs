@@ -79,6 +79,7 @@ public class CraftCard : ConditionalOption
 				else
 				{
 					order.notification.text = "Not enough crystals to upgrade this card";
+					Player.current.hand.notificationCloseUp.ExamineCard(order);
 				}
 			}
 		}

@@ -14,6 +14,7 @@ public class DiscardForBonusCrystal : DiscardForBonus
 
 	protected override void OnDiscarded(CardDisplay card)
 	{
+		Player.current.hand.cardCloseUp.DismissCard(card);
 		_crystalsPhase.DiscardCardForCrystal(Player.current, card);
 	}
 }

@@ -79,12 +79,13 @@ public class GainCrystalsPhase : Phase {
     }
 
     public void DiscardCardForCrystal(Player discardingPlayer, CardDisplay card) {
-        Debug.Log("Discarding card for crystals with " + _bonuses.Count + " extra crystals bonuses, adding up to " + numCrystalsToGain + " extra crystals " + Time.time);
+        int crystals = discardingPlayer == Player.current ? numCrystalsToGain : 1;
+        Debug.Log("Discarding card for crystals with " + _bonuses.Count + " extra crystals bonuses, adding up to " + crystals + " extra crystals " + Time.time);
         card.owner.photonView.RPC(
             "AddSharedBonus",
             RpcTarget.AllBuffered,
             Scene.data.bonusList.crystalsBonus.Index,
-            numCrystalsToGain
+            crystals
         );
         card.owner.photonView.RPC(
             "RegenerateBonuses",
@@ -105,7 +106,7 @@ public class GainCrystalsPhase : Phase {
             card.owner.discardDeck.cards.Count
         );
 
-        _bonuses = new List<ExtraCrysOnDiscard>();
+        if (discardingPlayer == Player.current) _bonuses = new List<ExtraCrysOnDiscard>();
 
         // If we're out of cards, automatically click the done button.
         if (discardingPlayer.hand.cards.Count == 0 && !(discardingPlayer is AIPlayer)) {

@@ -123,7 +123,7 @@ public class SelectEnemyPhase : Phase
 			}
 		}
 
-		if (passedPlayerCount == Scene.data.players.Count)
+		if (passedPlayerCount == Scene.data.players.Count || Scene.data.GetPlayerAfter(Player.current) == GameState.wholeTurnOwner)
 		{
 			Debug.Log("Passing phase to gain crystals");
 			GameState.SwitchPhase(gainCrystals, Scene.data.GetPlayerAfter(Player.current));

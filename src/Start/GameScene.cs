@@ -115,8 +115,11 @@ public static partial class Program
 			column.onClick.AddListener(() => market.DiscardColumnWithConfirmation(index));
 			foreach (Button entry in new[] { row, column })
 			{
-				MarketUIEntry uiEntry = entry.gameObject.AddComponent<MarketUIEntry>();
-				uiEntry.animator = entry.gameObject.AddComponent<Animator>();
+				MarketUIEntry uiEntry = Ui(entry.name + " Entry", market.ui.transform).gameObject.AddComponent<MarketUIEntry>();
+				entry.transform.SetParent(uiEntry.transform, false);
+				entry.gameObject.SetActive(false);
+				uiEntry.gameObject.AddComponent<OptionClips>().option = entry.gameObject;
+				uiEntry.animator = Animator(uiEntry.gameObject, ("enter", "Entered", 0f), ("exit", "Exited", 0f));
 				market.ui.marketEntries.Add(uiEntry);
 			}
 		}

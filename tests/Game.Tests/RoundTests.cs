@@ -1,0 +1,144 @@
+// A round against the AI played through the booted game: attack passes, results, crystals, the
+// market, bids and crafting.
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+using static GameBoot;
+
+public class RoundTests
+{
+	static string Screen()
+	{
+		StringWriter output = new StringWriter();
+		Commands.Execute("screen", output);
+		return output.ToString();
+	}
+
+	static bool Shown(string label)
+	{
+		return Screen().Contains("/Label: " + label + "\n");
+	}
+
+	static void Drain(Player player)
+	{
+		player.AddSharedBonus(Scene.data.bonusList.crystalsBonus.Index, -player.CrystalCount);
+	}
+
+	[Fact]
+	public void PassBeforeTheFirstAttackerComesRoundAgainEndsTheAttacks()
+	{
+		ToDealtHands(bots: 2, seed: 4);
+		Assert.Same(State.wholeTurnOwner, Scene.data.GetPlayerAfter(Human));
+		State.SwitchPhase(Asset<Phase>("Select Enemy Phase"), Human);
+		State.SwitchTurn(Human);
+
+		((SelectEnemyPhase)State.currentPhase).ClickedOnPlayer(Human, Human);
+		Assert.IsType<GainCrystalsPhase>(State.currentPhase);
+	}
+
+	[Fact]
+	public void AHitThatDoesNotBreachTheShieldsShowsNoHullDamage()
+	{
+		ToCombat();
+		State.attacker.AddSharedBonus(Scene.data.bonusList.accuracyBonus.Index, 5);
+		State.defender.AddSharedBonus(Scene.data.bonusList.shieldBonus.Index, 5);
+		State.SwitchPhase(Asset<Phase>("Calculate Results Phase"), State.attacker);
+		Runner.Wait(6f);
+
+		string screen = Screen();
+		Assert.Contains("Results UI(Clone)/Hit: HIT", screen);
+		Assert.Contains("Results UI(Clone)/Damage/Hull: 0\n", screen);
+	}
+
+	[Fact]
+	public void TheExtraCrystalGoesToThePlayerWhoseFlagshipHoldsIt()
+	{
+		ToDealtHands();
+		Player human = Human, bot = Bot;
+		int botCrystals = bot.CrystalCount, botHand = bot.hand.cards.Count, crystals = human.CrystalCount;
+		State.SwitchPhase(Asset<Phase>("Gain Crystals Phase"), human);
+		Assert.True(Runner.RunUntil(() => bot.TurnArguments == "done", 5f));
+		Assert.Equal(botCrystals + botHand, bot.CrystalCount);
+
+		human.hand.cardCloseUp.ExamineCard(human.hand.cards[0]);
+		Click("Discard for 2 crystal");
+		Assert.Equal(crystals + 2, human.CrystalCount);
+	}
+
+	[Fact]
+	public void ACardDiscardedForCrystalsLeavesTheCloseUp()
+	{
+		ToDealtHands();
+		State.SwitchPhase(Asset<Phase>("Gain Crystals Phase"), Human);
+		Human.hand.cardCloseUp.ExamineCard(Human.hand.cards[0]);
+		Click("Discard for " + ((GainCrystalsPhase)State.currentPhase).numCrystalsToGain + " crystal");
+		Assert.Empty(Human.hand.cardCloseUp.examiningCards);
+	}
+
+	[Fact]
+	public void EachPlayerBuysInOneTurnThoughThePurchaseGoesThroughCrafting()
+	{
+		ToDealtHands();
+		Player human = Human, bot = Bot;
+		string log = Log(() =>
+		{
+			State.SwitchPhase(Asset<Phase>("Buy or Replace Orders Phase"), bot);
+			State.SwitchTurn(bot);
+			Assert.True(Runner.RunUntil(() => State.turnOwner == human && Shown("Finish"), 10f));
+			human.hand.cardCloseUp.ExamineCard(Scene.data.market.columns.SelectMany(c => c.cards).OfType<OrderDisplay>()
+				.First(m => m && m.Cost <= human.CrystalCount));
+			Click("Purchase order");
+			Click("Cancel");
+			Assert.Equal("done", bot.TurnArguments);
+			Assert.True(Runner.RunUntil(() => Shown("Finish"), 10f));
+			Click("Finish");
+			Assert.True(Runner.RunUntil(() => State.currentPhase is BidPhase, 10f));
+		});
+		Assert.Single(Regex.Matches(log, "acting with AI Buy"));
+	}
+
+	[Fact]
+	public void MarketOptionsShowOnlyWhileTheMarketUIHasEnteredThem()
+	{
+		ToDealtHands();
+		Assert.False(Shown("Replace row 1"));
+		Scene.data.market.ui.Enter();
+		Runner.Wait(1f);
+		Assert.Contains("Replace Column 3/Label: Replace column 3", Screen());
+		Scene.data.market.ui.Exit();
+		Runner.Wait(1f);
+		Assert.DoesNotContain("Replace", Screen());
+	}
+
+	[Fact]
+	public void AIBidsStayWithinTheirCrystals()
+	{
+		ToDealtHands(bots: 2, seed: 4);
+		Player[] bots = Scene.data.players.Where(p => p is AIPlayer).ToArray();
+		foreach (Player bot in bots)
+			Drain(bot);
+		State.SwitchPhase(Asset<Phase>("Bid Phase"), State.wholeTurnOwner);
+		Assert.True(Runner.RunUntil(() => bots.All(b => b.TurnArguments != ""), 10f));
+		Assert.All(bots, b => Assert.Equal("0", b.TurnArguments));
+	}
+
+	[Fact]
+	public void CraftingWithTooFewCrystalsShowsTheNotification()
+	{
+		ToCombat();
+		Player human = Human;
+		OrderDisplay played = (OrderDisplay)human.hand.cards[0];
+		((PlayOrdersPhase)State.currentPhase).PlayOrder(played);
+		State.SwitchPhase(Asset<Phase>("Buy or Replace Orders Phase"), human);
+		State.SwitchTurn(human);
+		human.hand.cardCloseUp.ExamineCard(Scene.data.market.columns.SelectMany(c => c.cards).OfType<OrderDisplay>()
+			.First(m => m.Cost <= human.CrystalCount && !played.slots[m.UpgradeSlotIndex].upgrade));
+		Click("Purchase order");
+		Drain(human);
+
+		human.hand.cardCloseUp.ExamineCard(played);
+		Assert.Contains("Notification: Not enough crystals to upgrade this card", Screen());
+	}
+}
