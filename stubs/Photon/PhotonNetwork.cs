@@ -1,8 +1,10 @@
-// Stand-in for Photon PUN's PhotonNetwork: one client per process and a local stand-in server, all synchronous.
+// Stand-in for Photon PUN's PhotonNetwork: one client per process. Without a server setting it plays against
+// an in-process stand-in server, all synchronous; with PHOTON_SERVER=host:port it reaches the stand-in server
+// of stubs/PhotonServer, shared by the games on this machine, and applies what arrives in the frame loop.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Text.Json;
+using System.Linq;
+using System.Text.Json.Nodes;
 using ExitGames.Client.Photon;
 using Photon.Realtime;
 using UnityEngine;
@@ -24,6 +26,10 @@ namespace Photon.Pun
 		private static readonly List<Room> serverRooms = new List<Room>();
 		private static ClientState state = ClientState.PeerCreated;
 		internal static bool instantiating;
+		// The connection to the stand-in server that PHOTON_SERVER names; null for the in-process one.
+		private static ServerLink link;
+		private static bool inLobby;
+		private static int playersInRooms;
 
 		public static ServerSettings PhotonServerSettings { get; } = new ServerSettings();
 		public static bool AutomaticallySyncScene { get; set; }
@@ -43,6 +49,7 @@ namespace Photon.Pun
 		{
 			get
 			{
+				if (link != null) return playersInRooms;
 				int count = 0;
 				foreach (Room room in serverRooms) count += room.players.Count;
 				return count;
@@ -63,6 +70,7 @@ namespace Photon.Pun
 		// For the engine host's Runner.Reset: a fresh, unconnected client.
 		internal static void ResetState()
 		{
+			Disconnect();
 			callbackTargets.Clear();
 			serverRooms.Clear();
 			state = ClientState.PeerCreated;
@@ -99,12 +107,16 @@ namespace Photon.Pun
 
 		#region Connection
 
-		// The local stand-in master answers at once; its rooms of other hosts come from the PHOTON_ROOMS file.
+		// The in-process stand-in master answers at once; the one that PHOTON_SERVER names once reached.
 		public static bool ConnectUsingSettings()
 		{
-			LoadOtherHostsRooms();
+			string server = Environment.GetEnvironmentVariable("PHOTON_SERVER");
+			if (!string.IsNullOrEmpty(server)) {
+				link = ServerLink.Open(server);
+				if (link == null) return false;
+			}
 			state = ClientState.ConnectedToMasterServer;
-			Debug.Log("Connected to the stand-in master server with version " + PhotonServerSettings.AppSettings.AppVersion);
+			Debug.Log("Connected to the stand-in master server" + (link != null ? " at " + server : "") + " with version " + PhotonServerSettings.AppSettings.AppVersion);
 			return true;
 		}
 
@@ -115,45 +127,9 @@ namespace Photon.Pun
 			if (CurrentRoom != null) LeaveServerRoom();
 			CurrentRoom = null;
 			state = ClientState.PeerCreated;
-		}
-
-		private static void LoadOtherHostsRooms()
-		{
-			serverRooms.Clear();
-			string path = Environment.GetEnvironmentVariable("PHOTON_ROOMS");
-			if (string.IsNullOrEmpty(path)) return;
-			try {
-				using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path))) {
-					foreach (JsonElement entry in doc.RootElement.EnumerateArray()) {
-						Hashtable properties = new Hashtable();
-						JsonElement value;
-						if (entry.TryGetProperty("properties", out value))
-							foreach (JsonProperty property in value.EnumerateObject())
-								properties[property.Name] = PropertyValue(property.Value);
-						int maxPlayers = entry.TryGetProperty("maxPlayers", out value) ? value.GetInt32() : 0;
-						Room room = new Room(entry.GetProperty("name").GetString(), maxPlayers, properties);
-						int playerCount = entry.TryGetProperty("playerCount", out value) ? value.GetInt32() : 0;
-						// The other host's players are in the room but never send anything.
-						for (int i = 0; i < playerCount; i++) room.Add(new Photon.Realtime.Player());
-						serverRooms.Add(room);
-					}
-				}
-			} catch (Exception e) {
-				Debug.LogError("Cannot read the rooms file PHOTON_ROOMS=" + path + ": " + e.Message);
-			}
-		}
-
-		private static object PropertyValue(JsonElement value)
-		{
-			int number;
-			switch (value.ValueKind) {
-				case JsonValueKind.String: return value.GetString();
-				case JsonValueKind.Number: return value.TryGetInt32(out number) ? (object)number : value.GetDouble();
-				case JsonValueKind.True: return true;
-				case JsonValueKind.False: return false;
-				case JsonValueKind.Null: return null;
-				default: return value.GetRawText();
-			}
+			if (link != null) link.Close();
+			link = null;
+			inLobby = false;
 		}
 
 		#endregion
@@ -164,6 +140,15 @@ namespace Photon.Pun
 		{
 			if (OfflineMode) return EnterOfflineRoom(roomName, roomOptions.CustomRoomProperties);
 			if (!ReadyForMatchmaking("CreateRoom")) return false;
+			if (link != null) {
+				link.Send(new JsonObject {
+					["op"] = "create", ["room"] = roomName, ["maxPlayers"] = roomOptions.MaxPlayers, ["open"] = roomOptions.IsOpen,
+					["visible"] = roomOptions.IsVisible, ["properties"] = ServerLink.Encode(roomOptions.CustomRoomProperties),
+					["lobbyKeys"] = new JsonArray((roomOptions.CustomRoomPropertiesForLobby ?? new string[0]).Select(k => (JsonNode)k).ToArray()),
+					["playerProperties"] = ServerLink.Encode(LocalPlayer.CustomProperties)
+				});
+				return true;
+			}
 			if (string.IsNullOrEmpty(roomName)) roomName = Guid.NewGuid().ToString();
 			if (FindServerRoom(roomName) != null) {
 				Callback<IMatchmakingCallbacks>(target => target.OnCreateRoomFailed(32766, "A game with the specified id already exist."));
@@ -175,6 +160,7 @@ namespace Photon.Pun
 			room.isVisible = roomOptions.IsVisible;
 			room.lobbyKeys = roomOptions.CustomRoomPropertiesForLobby;
 			serverRooms.Add(room);
+			room.Add(LocalPlayer);
 			EnterRoom(room, true);
 			return true;
 		}
@@ -183,13 +169,17 @@ namespace Photon.Pun
 		{
 			if (OfflineMode) return EnterOfflineRoom(roomName, null);
 			if (!ReadyForMatchmaking("JoinRoom")) return false;
+			if (link != null) {
+				link.Send(new JsonObject { ["op"] = "join", ["room"] = roomName, ["playerProperties"] = ServerLink.Encode(LocalPlayer.CustomProperties) });
+				return true;
+			}
 			Room room = FindServerRoom(roomName);
 			if (room == null)
 				Callback<IMatchmakingCallbacks>(target => target.OnJoinRoomFailed(32758, "Game does not exist"));
 			else if (IsFull(room))
 				Callback<IMatchmakingCallbacks>(target => target.OnJoinRoomFailed(32765, "Game full"));
 			else
-				EnterRoom(room, false);
+				JoinServerRoom(room);
 			return true;
 		}
 
@@ -197,18 +187,27 @@ namespace Photon.Pun
 		{
 			if (OfflineMode) return EnterOfflineRoom("offline room", null);
 			if (!ReadyForMatchmaking("JoinRandomRoom")) return false;
+			if (link != null) {
+				link.Send(new JsonObject { ["op"] = "joinAny", ["playerProperties"] = ServerLink.Encode(LocalPlayer.CustomProperties) });
+				return true;
+			}
 			Room room = serverRooms.Find(r => !IsFull(r));
 			if (room == null)
 				Callback<IMatchmakingCallbacks>(target => target.OnJoinRandomFailed(32760, "No match found"));
 			else
-				EnterRoom(room, false);
+				JoinServerRoom(room);
 			return true;
 		}
 
-		// The lobby lists the server's visible rooms, each with the properties its host shows in the lobby.
+		// The lobby lists the server's visible rooms, each with the properties its host shows in the lobby;
+		// the stand-in server sends the list again whenever its rooms change.
 		public static bool JoinLobby()
 		{
 			if (!ReadyForMatchmaking("JoinLobby")) return false;
+			if (link != null) {
+				link.Send(new JsonObject { ["op"] = "lobby" });
+				return true;
+			}
 			Callback<ILobbyCallbacks>(target => target.OnJoinedLobby());
 			List<RoomInfo> list = new List<RoomInfo>();
 			foreach (Room room in serverRooms)
@@ -265,10 +264,16 @@ namespace Photon.Pun
 			return true;
 		}
 
-		private static void EnterRoom(Room room, bool created)
+		private static void JoinServerRoom(Room room)
 		{
 			room.Add(LocalPlayer);
+			EnterRoom(room, false);
+		}
+
+		private static void EnterRoom(Room room, bool created)
+		{
 			CurrentRoom = room;
+			inLobby = false;
 			state = ClientState.Joined;
 			if (created) Callback<IMatchmakingCallbacks>(target => target.OnCreatedRoom());
 			Callback<IMatchmakingCallbacks>(target => target.OnJoinedRoom());
@@ -283,6 +288,10 @@ namespace Photon.Pun
 
 		private static void LeaveServerRoom()
 		{
+			if (link != null) {
+				link.Send(new JsonObject { ["op"] = "leave" });
+				return;
+			}
 			Room room = CurrentRoom;
 			// This client is master only of a room it is alone in, so leaving never hands the master on.
 			room.players.Remove(LocalPlayer);
@@ -301,10 +310,11 @@ namespace Photon.Pun
 
 		private static void SetRoomScene(object level)
 		{
-			if (AutomaticallySyncScene && CurrentRoom != null && IsMasterClient) CurrentRoom.CustomProperties[sceneKey] = level;
+			if (AutomaticallySyncScene && CurrentRoom != null && IsMasterClient) CurrentRoom.SetCustomProperties(new Hashtable { { sceneKey, level } });
 		}
 
-		// Clones a Resources prefab; its views get this client's next IDs, then OnPhotonInstantiate runs before returning.
+		// Clones a Resources prefab; its views get this client's next IDs, the other clients are told, then
+		// OnPhotonInstantiate runs before returning.
 		public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group = 0)
 		{
 			if (CurrentRoom == null) {
@@ -316,7 +326,16 @@ namespace Photon.Pun
 				Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". It is not registered in Resources.");
 				return null;
 			}
+			int[] viewIds = prefab.GetComponentsInChildren<PhotonView>(true).Select(v => PhotonView.NextFreeId(LocalPlayer.actorNumber * 1000)).ToArray();
+			Send(new JsonObject {
+				["op"] = "instantiate", ["prefab"] = prefabName, ["position"] = ServerLink.Encode(position),
+				["rotation"] = ServerLink.Encode(rotation), ["views"] = ServerLink.Encode(viewIds)
+			});
+			return Spawn(prefab, prefabName, position, rotation, LocalPlayer.actorNumber, viewIds);
+		}
 
+		private static GameObject Spawn(GameObject prefab, string prefabName, Vector3 position, Quaternion rotation, int owner, int[] viewIds)
+		{
 			GameObject instance;
 			instantiating = true;
 			try {
@@ -327,7 +346,7 @@ namespace Photon.Pun
 
 			PhotonView[] views = instance.GetComponentsInChildren<PhotonView>(true);
 			if (views.Length == 0) Debug.LogError("PhotonNetwork.Instantiate: prefab " + prefabName + " has no PhotonView.");
-			foreach (PhotonView view in views) view.SetInstantiated(LocalPlayer.actorNumber);
+			for (int i = 0; i < views.Length && i < viewIds.Length; i++) views[i].SetInstantiated(owner, viewIds[i]);
 
 			PhotonMessageInfo info = new PhotonMessageInfo();
 			foreach (MonoBehaviour component in instance.GetComponents<MonoBehaviour>()) {
@@ -340,6 +359,115 @@ namespace Photon.Pun
 				}
 			}
 			return instance;
+		}
+
+		#endregion
+
+		#region Stand-in server
+
+		// To the stand-in server, when this client is in one of its rooms.
+		internal static void Send(JsonObject message)
+		{
+			if (link != null && CurrentRoom != null) link.Send(message);
+		}
+
+		// In the frame loop: applies what the stand-in server sent, pausing while a scene loads, as PUN
+		// holds its messages during a level load.
+		internal static void Dispatch()
+		{
+			JsonObject message;
+			while (link != null && !SceneManager.loading && link.TryTake(out message)) {
+				try {
+					Apply(message);
+				} catch (Exception e) {
+					Debug.LogError("Exception applying " + message["op"] + " from the Photon stand-in server: " + e);
+				}
+			}
+		}
+
+		private static void Apply(JsonObject message)
+		{
+			string op = (string)message["op"];
+			switch (op) {
+				case "joined":
+					Room joined = new Room((string)message["room"], (int)message["maxPlayers"], ServerLink.DecodeTable(message["properties"]));
+					int actor = (int)message["actor"];
+					foreach (JsonNode entry in message["players"].AsArray()) {
+						Photon.Realtime.Player player = (int)entry["actor"] == actor ? LocalPlayer : new Photon.Realtime.Player();
+						player.actorNumber = (int)entry["actor"];
+						RoomInfo.Merge(player.CustomProperties, ServerLink.DecodeTable(entry["properties"]));
+						joined.players.Add(player);
+					}
+					joined.masterClient = joined.players.Find(p => p.actorNumber == (int)message["master"]);
+					EnterRoom(joined, (bool)message["created"]);
+					return;
+				case "failed":
+					short code = (short)(int)message["code"];
+					string text = (string)message["message"];
+					switch ((string)message["call"]) {
+						case "create": Callback<IMatchmakingCallbacks>(target => target.OnCreateRoomFailed(code, text)); break;
+						case "join": Callback<IMatchmakingCallbacks>(target => target.OnJoinRoomFailed(code, text)); break;
+						default: Callback<IMatchmakingCallbacks>(target => target.OnJoinRandomFailed(code, text)); break;
+					}
+					return;
+				case "rooms":
+					playersInRooms = (int)message["playersInRooms"];
+					List<RoomInfo> list = message["rooms"].AsArray()
+						.Select(r => new RoomInfo((string)r["name"], (int)r["maxPlayers"], ServerLink.DecodeTable(r["properties"]))).ToList();
+					if (!inLobby) Callback<ILobbyCallbacks>(target => target.OnJoinedLobby());
+					inLobby = true;
+					Callback<ILobbyCallbacks>(target => target.OnRoomListUpdate(list));
+					return;
+				case "disconnected":
+					Debug.LogError("The Photon stand-in server closed the connection.");
+					Disconnect();
+					return;
+			}
+
+			// The rest are events of the room this client is in.
+			Room room = CurrentRoom;
+			if (room == null) return;
+			int from = (int?)message["from"] ?? 0;
+			Photon.Realtime.Player sender = room.players.Find(p => p.actorNumber == from);
+			switch (op) {
+				case "entered":
+					Photon.Realtime.Player entered = new Photon.Realtime.Player();
+					entered.actorNumber = (int)message["actor"];
+					RoomInfo.Merge(entered.CustomProperties, ServerLink.DecodeTable(message["properties"]));
+					room.players.Add(entered);
+					break;
+				case "left":
+					room.players.RemoveAll(p => p.actorNumber == (int)message["actor"]);
+					room.masterClient = room.players.Find(p => p.actorNumber == (int)message["master"]);
+					PhotonView.DestroyOwnedBy((int)message["actor"]);
+					break;
+				case "roomProperties":
+					Hashtable changes = ServerLink.DecodeTable(message["properties"]);
+					RoomInfo.Merge(room.CustomProperties, changes);
+					object scene = changes[sceneKey];
+					if (AutomaticallySyncScene && scene != null) {
+						if (scene is int) SceneManager.LoadScene((int)scene);
+						else SceneManager.LoadScene(scene.ToString());
+					}
+					break;
+				case "playerProperties":
+					if (sender != null) RoomInfo.Merge(sender.CustomProperties, ServerLink.DecodeTable(message["properties"]));
+					break;
+				case "instantiate":
+					string prefabName = (string)message["prefab"];
+					GameObject prefab = Resources.Load<GameObject>(prefabName);
+					if (prefab == null) Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". It is not registered in Resources.");
+					else Spawn(prefab, prefabName, (Vector3)ServerLink.Decode(message["position"]), (Quaternion)ServerLink.Decode(message["rotation"]),
+						from, (int[])ServerLink.Decode(message["views"]));
+					break;
+				case "rpc":
+					int viewId = (int)message["view"];
+					PhotonView view = PhotonView.Find(viewId);
+					object[] args = message["args"].AsArray().Select(ServerLink.Decode).ToArray();
+					if (view == null) Debug.LogError("Received RPC \"" + message["method"] + "\" for view ID " + viewId + ", which this client does not have.");
+					else view.Execute((string)message["method"], args);
+					break;
+			}
 		}
 
 		#endregion

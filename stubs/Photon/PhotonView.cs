@@ -1,8 +1,10 @@
-// Stand-in for Photon PUN's PhotonView, MonoBehaviourPun and RPC types (one local client, calls run at once).
+// Stand-in for Photon PUN's PhotonView, MonoBehaviourPun and RPC types (calls run at once on the sender and
+// reach the other clients of a stand-in server's room).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using UnityEngine;
 
 namespace Photon.Pun
@@ -47,12 +49,13 @@ namespace Photon.Pun
 		// Not serialized: a clone gets its own view ID.
 		[NonSerialized] private int _viewId;
 		[NonSerialized] private bool _sceneView;
-		[NonSerialized] private bool _instantiated;
+		// The actor number of the client that instantiated the view; 0 for scene views.
+		[NonSerialized] private int _owner;
 
 		public int ViewID { get { return _viewId; } }
 		public bool IsSceneView { get { return _sceneView; } }
 		// Views this client instantiated are its own; scene views (and unassigned ones) belong to the master.
-		public bool IsMine { get { return _instantiated || PhotonNetwork.IsMasterClient; } }
+		public bool IsMine { get { return _owner != 0 ? _owner == PhotonNetwork.LocalPlayer.actorNumber : PhotonNetwork.IsMasterClient; } }
 
 		public static PhotonView Find(int viewID)
 		{
@@ -69,11 +72,18 @@ namespace Photon.Pun
 			Register(NextFreeId(0));
 		}
 
-		internal void SetInstantiated(int actorNumber)
+		internal void SetInstantiated(int actorNumber, int id)
 		{
-			_instantiated = true;
+			_owner = actorNumber;
 			_sceneView = false;
-			Register(NextFreeId(actorNumber * 1000));
+			Register(id);
+		}
+
+		// As Photon cleans up after a player who leaves: the objects it instantiated go.
+		internal static void DestroyOwnedBy(int actorNumber)
+		{
+			foreach (PhotonView view in views.Values.ToArray())
+				if (view != null && view._owner == actorNumber) Destroy(view.gameObject);
 		}
 
 		private void Register(int id)
@@ -89,7 +99,13 @@ namespace Photon.Pun
 			lastIdInBlock.Clear();
 		}
 
-		private static int NextFreeId(int block)
+		// Each scene numbers its views from 1, so that every client gives a scene's views the same IDs.
+		internal static void SceneLoading()
+		{
+			lastIdInBlock.Remove(0);
+		}
+
+		internal static int NextFreeId(int block)
 		{
 			int last;
 			lastIdInBlock.TryGetValue(block, out last);
@@ -114,7 +130,16 @@ namespace Photon.Pun
 			if (!PhotonNetwork.InRoom)
 				Debug.Log("RPCs can only be sent in rooms. Call of \"" + methodName + "\" gets executed locally only, if at all.");
 
-			// All and AllBuffered run on the sender at once; there are no other clients to reach.
+			// All and AllBuffered are sent to the other clients first, then run on the sender at once.
+			PhotonNetwork.Send(new JsonObject {
+				["op"] = "rpc", ["view"] = _viewId, ["method"] = methodName, ["buffered"] = target == RpcTarget.AllBuffered,
+				["args"] = new JsonArray(args.Select(ServerLink.Encode).ToArray())
+			});
+			Execute(methodName, args);
+		}
+
+		internal void Execute(string methodName, object[] args)
+		{
 			bool found = false;
 			foreach (MonoBehaviour component in GetComponents<MonoBehaviour>()) {
 				if (component == null) continue;

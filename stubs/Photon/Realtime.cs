@@ -1,6 +1,8 @@
 // Stand-in for Photon Realtime's client types: state, rooms, players, room options and callback interfaces.
 using System.Collections.Generic;
+using System.Text.Json.Nodes;
 using ExitGames.Client.Photon;
+using Photon.Pun;
 
 namespace Photon.Realtime
 {
@@ -20,6 +22,8 @@ namespace Photon.Realtime
 		public bool SetCustomProperties(Hashtable propertiesToSet)
 		{
 			RoomInfo.Merge(CustomProperties, propertiesToSet);
+			if (this == PhotonNetwork.LocalPlayer)
+				PhotonNetwork.Send(new JsonObject { ["op"] = "playerProperties", ["properties"] = ServerLink.Encode(propertiesToSet) });
 			return true;
 		}
 	}
@@ -63,6 +67,8 @@ namespace Photon.Realtime
 		public bool SetCustomProperties(Hashtable propertiesToSet)
 		{
 			Merge(CustomProperties, propertiesToSet);
+			if (this == PhotonNetwork.CurrentRoom)
+				PhotonNetwork.Send(new JsonObject { ["op"] = "roomProperties", ["properties"] = ServerLink.Encode(propertiesToSet) });
 			return true;
 		}
 

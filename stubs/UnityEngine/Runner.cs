@@ -1,9 +1,13 @@
 // Stand-in for Unity's player loop: frames, lifecycle callbacks, coroutines, Time and end-of-frame Destroy.
+// Time is simulated; a game that PHOTON_SERVER points at a Photon stand-in server keeps pace with the clock, so
+// that games on the same server meet.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -20,10 +24,14 @@ namespace UnityEngine
 		internal static int deferDepth;
 		internal static readonly List<GameObject> deferred = new List<GameObject>();
 		internal static int frameCount;
+		static readonly bool realTime = !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PHOTON_SERVER"));
+		static readonly Stopwatch clock = new Stopwatch();
+		static double frameDue;
 
 		public static void Frame()
 		{
 			SceneManager.ProcessPending();
+			Photon.Pun.PhotonNetwork.Dispatch();
 			RunStarts();
 			Lifecycle.CallAll("Update");
 			foreach (Coroutine c in coroutines.ToArray())
@@ -43,6 +51,20 @@ namespace UnityEngine
 			behaviours.RemoveAll(b => b.destroyed);
 			frameCount++;
 			Time.time = (float)(frameCount * (double)FrameTime);
+			KeepPace();
+		}
+
+		// Waits until the frame's time has come on the clock; after a pause (a command being read) the
+		// frames go on from now rather than catching up.
+		static void KeepPace()
+		{
+			if (!realTime)
+				return;
+			clock.Start();
+			frameDue = Math.Max(frameDue + FrameTime, clock.Elapsed.TotalSeconds - FrameTime);
+			double ahead = frameDue - clock.Elapsed.TotalSeconds;
+			if (ahead > 0)
+				Thread.Sleep(TimeSpan.FromSeconds(ahead));
 		}
 
 		static void RunStarts()

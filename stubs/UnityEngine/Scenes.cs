@@ -12,6 +12,8 @@ namespace UnityEngine.SceneManagement
 
 		public static int activeSceneIndex { get; private set; } = -1;
 
+		internal static bool loading => pending >= 0 || pendingAsync.Count > 0;
+
 		public static void Register(int buildIndex, string name, Action build) => scenes[buildIndex] = (name, build);
 
 		// Loads at the start of the next frame.
@@ -72,6 +74,7 @@ namespace UnityEngine.SceneManagement
 				if (!go.destroyed && go.transform.m_Parent == null && !go.dontDestroy && !go.isAsset)
 					Lifecycle.DestroyNow(go);
 			activeSceneIndex = index;
+			Photon.Pun.PhotonView.SceneLoading();
 			Lifecycle.Guard(() => Runner.Defer(scenes[index].build));
 		}
 
