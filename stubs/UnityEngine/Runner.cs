@@ -25,7 +25,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> deferred = new List<GameObject>();
 		internal static int frameCount;
 		static readonly bool realTime = !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PHOTON_SERVER"));
-		static readonly Stopwatch clock = new Stopwatch();
+		static readonly Stopwatch clock = Stopwatch.StartNew();
 		static double frameDue;
 
 		public static void Frame()
@@ -60,7 +60,6 @@ namespace UnityEngine
 		{
 			if (!realTime)
 				return;
-			clock.Start();
 			frameDue = Math.Max(frameDue + FrameTime, clock.Elapsed.TotalSeconds - FrameTime);
 			double ahead = frameDue - clock.Elapsed.TotalSeconds;
 			if (ahead > 0)
@@ -87,8 +86,16 @@ namespace UnityEngine
 			}
 		}
 
+		// On the clock the wait lasts as long, however many frames the machine manages meanwhile.
 		public static void Wait(float seconds)
 		{
+			if (realTime)
+			{
+				double until = clock.Elapsed.TotalSeconds + seconds;
+				while (clock.Elapsed.TotalSeconds < until)
+					Frame();
+				return;
+			}
 			float end = Time.time + seconds - FrameTime * 0.01f;
 			while (Time.time < end)
 				Frame();
