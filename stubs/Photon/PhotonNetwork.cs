@@ -70,7 +70,6 @@ namespace Photon.Pun
 		// For the engine host's Runner.Reset: a fresh, unconnected client.
 		internal static void ResetState()
 		{
-			Disconnect();
 			callbackTargets.Clear();
 			serverRooms.Clear();
 			state = ClientState.PeerCreated;
@@ -124,10 +123,11 @@ namespace Photon.Pun
 		public static void Disconnect()
 		{
 			OfflineMode = false;
-			if (CurrentRoom != null) LeaveServerRoom();
+			// The stand-in server lets a client whose connection closes leave its room.
+			if (link != null) link.Close();
+			else if (CurrentRoom != null) LeaveServerRoom();
 			CurrentRoom = null;
 			state = ClientState.PeerCreated;
-			if (link != null) link.Close();
 			link = null;
 			inLobby = false;
 		}

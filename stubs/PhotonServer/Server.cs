@@ -71,7 +71,7 @@ static class Server
 					lock (gate) Handle(client, JsonNode.Parse(line).AsObject(), line);
 				}
 			}
-		} catch (Exception e) when (e is IOException || e is System.Text.Json.JsonException || e is InvalidOperationException) {
+		} catch (Exception e) {
 			Console.Error.WriteLine("Client dropped: " + e.Message);
 		}
 		lock (gate) {

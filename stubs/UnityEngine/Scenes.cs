@@ -12,7 +12,8 @@ namespace UnityEngine.SceneManagement
 
 		public static int activeSceneIndex { get; private set; } = -1;
 
-		internal static bool loading => pending >= 0 || pendingAsync.Count > 0;
+		// A scene loads at the start of the next frame (a background load held back does not count).
+		internal static bool loading => pending >= 0 || pendingAsync.Exists(p => p.op.allowSceneActivation);
 
 		public static void Register(int buildIndex, string name, Action build) => scenes[buildIndex] = (name, build);
 
