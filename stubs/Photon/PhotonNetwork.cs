@@ -70,6 +70,9 @@ namespace Photon.Pun
 		// For the engine host's Runner.Reset: a fresh, unconnected client.
 		internal static void ResetState()
 		{
+			if (link != null) link.Close();
+			link = null;
+			inLobby = false;
 			callbackTargets.Clear();
 			serverRooms.Clear();
 			state = ClientState.PeerCreated;
@@ -151,7 +154,7 @@ namespace Photon.Pun
 			}
 			if (string.IsNullOrEmpty(roomName)) roomName = Guid.NewGuid().ToString();
 			if (FindServerRoom(roomName) != null) {
-				Callback<IMatchmakingCallbacks>(target => target.OnCreateRoomFailed(32766, "A game with the specified id already exist."));
+				Callback<IMatchmakingCallbacks>(target => target.OnCreateRoomFailed(32766, "A room of that name is already open."));
 				return true;
 			}
 			Hashtable properties = new Hashtable();
@@ -175,9 +178,9 @@ namespace Photon.Pun
 			}
 			Room room = FindServerRoom(roomName);
 			if (room == null)
-				Callback<IMatchmakingCallbacks>(target => target.OnJoinRoomFailed(32758, "Game does not exist"));
+				Callback<IMatchmakingCallbacks>(target => target.OnJoinRoomFailed(32758, "No room of that name."));
 			else if (IsFull(room))
-				Callback<IMatchmakingCallbacks>(target => target.OnJoinRoomFailed(32765, "Game full"));
+				Callback<IMatchmakingCallbacks>(target => target.OnJoinRoomFailed(32765, "That room is full."));
 			else
 				JoinServerRoom(room);
 			return true;
@@ -193,7 +196,7 @@ namespace Photon.Pun
 			}
 			Room room = serverRooms.Find(r => !IsFull(r));
 			if (room == null)
-				Callback<IMatchmakingCallbacks>(target => target.OnJoinRandomFailed(32760, "No match found"));
+				Callback<IMatchmakingCallbacks>(target => target.OnJoinRandomFailed(32760, "No open room to join."));
 			else
 				JoinServerRoom(room);
 			return true;
@@ -219,7 +222,7 @@ namespace Photon.Pun
 		public static bool LeaveRoom()
 		{
 			if (CurrentRoom == null) {
-				Debug.Log("PhotonNetwork.LeaveRoom() failed: the client is not in a room.");
+				Debug.Log("LeaveRoom: not in a room.");
 				return false;
 			}
 			if (!OfflineMode) {
@@ -234,7 +237,7 @@ namespace Photon.Pun
 		private static bool ReadyForMatchmaking(string operation)
 		{
 			if (state == ClientState.ConnectedToMasterServer) return true;
-			Debug.LogError(operation + " failed. Client is not on the master server or not yet ready to call operations. State: " + state);
+			Debug.LogError(operation + ": not connected to the server (" + state + ").");
 			return false;
 		}
 
@@ -251,7 +254,7 @@ namespace Photon.Pun
 		private static bool EnterOfflineRoom(string roomName, Hashtable properties)
 		{
 			if (CurrentRoom != null) {
-				Debug.LogError("In offline mode the client has to leave its room before entering another.");
+				Debug.LogError("Offline, a room is entered only after leaving the last one.");
 				return false;
 			}
 			Hashtable roomProperties = new Hashtable();
@@ -318,12 +321,12 @@ namespace Photon.Pun
 		public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group = 0)
 		{
 			if (CurrentRoom == null) {
-				Debug.LogError("PhotonNetwork.Instantiate() can only instantiate objects when the client is in a room. State: " + NetworkClientState);
+				Debug.LogError("Instantiate: not in a room (" + NetworkClientState + ").");
 				return null;
 			}
 			GameObject prefab = Resources.Load<GameObject>(prefabName);
 			if (prefab == null) {
-				Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". It is not registered in Resources.");
+				Debug.LogError("Instantiate: no prefab " + prefabName + " in Resources.");
 				return null;
 			}
 			int[] viewIds = prefab.GetComponentsInChildren<PhotonView>(true).Select(v => PhotonView.NextFreeId(LocalPlayer.actorNumber * 1000)).ToArray();
@@ -345,7 +348,7 @@ namespace Photon.Pun
 			}
 
 			PhotonView[] views = instance.GetComponentsInChildren<PhotonView>(true);
-			if (views.Length == 0) Debug.LogError("PhotonNetwork.Instantiate: prefab " + prefabName + " has no PhotonView.");
+			if (views.Length == 0) Debug.LogError("Instantiate: " + prefabName + " has no PhotonView.");
 			for (int i = 0; i < views.Length && i < viewIds.Length; i++) views[i].SetInstantiated(owner, viewIds[i]);
 
 			PhotonMessageInfo info = new PhotonMessageInfo();
@@ -456,7 +459,7 @@ namespace Photon.Pun
 				case "instantiate":
 					string prefabName = (string)message["prefab"];
 					GameObject prefab = Resources.Load<GameObject>(prefabName);
-					if (prefab == null) Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". It is not registered in Resources.");
+					if (prefab == null) Debug.LogError("Instantiate: no prefab " + prefabName + " in Resources.");
 					else Spawn(prefab, prefabName, (Vector3)ServerLink.Decode(message["position"]), (Quaternion)ServerLink.Decode(message["rotation"]),
 						from, (int[])ServerLink.Decode(message["views"]));
 					break;
@@ -464,7 +467,7 @@ namespace Photon.Pun
 					int viewId = (int)message["view"];
 					PhotonView view = PhotonView.Find(viewId);
 					object[] args = message["args"].AsArray().Select(ServerLink.Decode).ToArray();
-					if (view == null) Debug.LogError("Received RPC \"" + message["method"] + "\" for view ID " + viewId + ", which this client does not have.");
+					if (view == null) Debug.LogError("RPC " + message["method"] + " came for view " + viewId + ", which is not here.");
 					else view.Execute((string)message["method"], args);
 					break;
 			}

@@ -116,7 +116,7 @@ namespace Photon.Pun
 					return block + last;
 				}
 			}
-			Debug.LogError("No free PhotonView ID left in block " + block);
+			Debug.LogError("All view IDs of block " + block + " are taken.");
 			return 0;
 		}
 
@@ -124,11 +124,11 @@ namespace Photon.Pun
 		{
 			object[] args = parameters ?? new object[0];
 			if (_viewId == 0) {
-				Debug.LogError("Illegal view ID:0 method: " + methodName + " GO:" + name);
+				Debug.LogError("RPC " + methodName + " on " + name + ", which has no view ID.");
 				return;
 			}
 			if (!PhotonNetwork.InRoom)
-				Debug.Log("RPCs can only be sent in rooms. Call of \"" + methodName + "\" gets executed locally only, if at all.");
+				Debug.Log("RPC " + methodName + " outside a room: run here only.");
 
 			// All and AllBuffered are sent to the other clients first, then run on the sender at once.
 			PhotonNetwork.Send(new JsonObject {
@@ -154,7 +154,7 @@ namespace Photon.Pun
 			}
 			if (!found) {
 				string types = string.Join(", ", args.Select(a => a == null ? "null" : a.GetType().Name));
-				Debug.LogError("PhotonView with ID " + _viewId + " has no [PunRPC] method \"" + methodName + "\" that takes " + args.Length + " argument(s): " + types);
+				Debug.LogError("View " + _viewId + " has no RPC " + methodName + " for " + args.Length + " argument(s): " + types);
 			}
 		}
 

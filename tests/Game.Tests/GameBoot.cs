@@ -91,4 +91,25 @@ static class GameBoot
 	{
 		return bonuses.Count(b => b.name == name);
 	}
+
+	// The game or the Photon stand-in server (PhotonServer.dll) as a process of its own.
+	public static System.Diagnostics.Process Start(string program, string argument, string server)
+	{
+		System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
+		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, program));
+		start.ArgumentList.Add(argument);
+		start.Environment["WEB_ROOT_MAP"] = "https://www.bundle-host.example/game/=" + RepoRoot() + "/";
+		if (server != null) start.Environment["PHOTON_SERVER"] = server;
+		System.Diagnostics.Process process = System.Diagnostics.Process.Start(start);
+		process.BeginErrorReadLine();
+		return process;
+	}
+
+	// The stand-in server on a free port; its address is host:port.
+	public static System.Diagnostics.Process StartServer(out string address)
+	{
+		System.Diagnostics.Process server = Start("PhotonServer.dll", "0", null);
+		address = "localhost:" + System.Text.RegularExpressions.Regex.Match(server.StandardOutput.ReadLine(), @"port (\d+)").Groups[1].Value;
+		return server;
+	}
 }

@@ -1,7 +1,11 @@
 // The menu's online side through the start's scenes: sign-in opens the Lobby, the lobby lists, hosts
-// and joins games, and failures are shown. Other hosts' rooms come from a PHOTON_ROOMS file.
+// and joins games, and failures are shown. Other hosts' games are rooms on the Photon stand-in server,
+// each held by a connection of its own, as the other host's game would hold it.
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Net.Sockets;
 using Photon.Pun;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -10,12 +14,6 @@ using static GameBoot;
 
 public class MenuTests
 {
-	const string Rooms = @"[
-		{""name"": ""Skyport"", ""maxPlayers"": 99, ""playerCount"": 1, ""properties"": {""name"": ""Skyport"", ""maxP"": ""3"", ""curP"": ""1"", ""gType"": 1, ""curScn"": ""Game""}},
-		{""name"": ""Secret"", ""maxPlayers"": 99, ""playerCount"": 1, ""properties"": {""name"": ""Secret"", ""maxP"": ""2"", ""curP"": ""1"", ""pwd"": ""hush""}},
-		{""name"": ""Packed"", ""maxPlayers"": 2, ""playerCount"": 2, ""properties"": {""name"": ""Packed"", ""maxP"": ""2"", ""curP"": ""2""}},
-		{""name"": ""Broken"", ""maxPlayers"": 99, ""playerCount"": 1, ""properties"": {""name"": ""Broken"", ""maxP"": ""4"", ""curP"": ""1"", ""disconnected"": ""yes""}}]";
-
 	static string Run(string command)
 	{
 		StringWriter output = new StringWriter();
@@ -23,16 +21,54 @@ public class MenuTests
 		return output.ToString();
 	}
 
-	// The menu, with the other hosts' rooms above on the stand-in server.
+	// Frames until the server's answers have come, on the clock.
+	static void Until(Func<bool> condition)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!condition() && clock.Elapsed.TotalSeconds < 10)
+			Runner.Frame();
+		Assert.True(condition());
+	}
+
+	// A lobby game of another host, with the properties LobbyList.HostGame gives it.
+	static TcpClient OtherHost(string address, string name, string properties)
+	{
+		TcpClient host = new TcpClient("localhost", int.Parse(address.Split(':')[1]));
+		StreamWriter writer = new StreamWriter(host.GetStream()) { AutoFlush = true };
+		writer.WriteLine(@"{""op"": ""create"", ""room"": """ + name + @""", ""maxPlayers"": 99, ""open"": true, ""visible"": true, " +
+			@"""properties"": {""name"": """ + name + @""", ""curScn"": ""Game"", " + properties + @"}, " +
+			@"""lobbyKeys"": [""name"", ""pwd"", ""maxP"", ""curP"", ""forbidS"", ""disconnected"", ""gType""]}");
+		Assert.Contains(@"""joined""", new StreamReader(host.GetStream()).ReadLine());
+		return host;
+	}
+
+	// The menu on the stand-in server, with other hosts' games there: one open to join, one with a
+	// password, one full and one disconnected.
+	static void Online(Action test)
+	{
+		string address;
+		List<TcpClient> hosts = new List<TcpClient>();
+		using (Process server = StartServer(out address)) {
+			try {
+				hosts.Add(OtherHost(address, "Skyport", @"""maxP"": ""3"", ""curP"": ""1"", ""gType"": 1"));
+				hosts.Add(OtherHost(address, "Secret", @"""maxP"": ""2"", ""curP"": ""1"", ""pwd"": ""hush"""));
+				hosts.Add(OtherHost(address, "Packed", @"""maxP"": ""2"", ""curP"": ""2"""));
+				hosts.Add(OtherHost(address, "Broken", @"""maxP"": ""4"", ""curP"": ""1"", ""disconnected"": ""yes"""));
+				Environment.SetEnvironmentVariable("PHOTON_SERVER", address);
+				ToMenu();
+				test();
+			} finally {
+				Environment.SetEnvironmentVariable("PHOTON_SERVER", null);
+				Runner.Reset();
+				hosts.ForEach(h => h.Close());
+				server.Kill(true);
+			}
+		}
+	}
+
 	static void ToMenu()
 	{
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "AssetBundles")))
-			dir = Path.GetDirectoryName(dir);
-		Environment.SetEnvironmentVariable("WEB_ROOT_MAP", "https://www.bundle-host.example/game/=" + dir + "/");
-		string rooms = Path.Combine(Path.GetTempPath(), "menu-tests-rooms.json");
-		File.WriteAllText(rooms, Rooms);
-		Environment.SetEnvironmentVariable("PHOTON_ROOMS", rooms);
+		Environment.SetEnvironmentVariable("WEB_ROOT_MAP", "https://www.bundle-host.example/game/=" + RepoRoot() + "/");
 		Runner.Reset();
 		Program.Setup();
 		Assert.True(Runner.RunUntil(() => SceneManager.activeSceneIndex == Persistent.menuScene, 1f));
@@ -41,25 +77,20 @@ public class MenuTests
 
 	static void ToLobby()
 	{
-		ToMenu();
 		Click("Lobby");
-		Runner.Wait(0.5f);
-		Assert.Equal(Program.lobbyScene, SceneManager.activeSceneIndex);
+		Until(() => Run("screen").Contains("Lobby Entry(Clone)/Label: Skyport"));
 	}
 
 	static void InGame(string waiting)
 	{
-		Assert.True(Runner.RunUntil(() => Scene.data && Scene.data.gameState.currentPhase is WaitForPlayersPhase, 5f));
-		Runner.Wait(0.5f);
-		Assert.Contains("Subtitle: " + waiting, Run("screen"));
-		Environment.SetEnvironmentVariable("PHOTON_ROOMS", null);
+		Until(() => Scene.data && Scene.data.gameType && Scene.data.gameState.currentPhase is WaitForPlayersPhase &&
+			Run("screen").Contains("Subtitle: " + waiting));
 	}
 
 	[Fact]
 	public void SignInOpensTheLobby()
 	{
 		ToMenu();
-		Environment.SetEnvironmentVariable("PHOTON_ROOMS", null);
 		Assert.Contains(", Lobby", Run("screen"));
 		Click("Lobby");
 		Runner.Frame();
@@ -69,69 +100,74 @@ public class MenuTests
 	[Fact]
 	public void LobbyListsOnlyOpenPublicGamesAndEscapeReturnsToTheMenu()
 	{
-		ToLobby();
-		Environment.SetEnvironmentVariable("PHOTON_ROOMS", null);
-		string screen = Run("screen");
-		Assert.Contains("Lobby Entry(Clone)/Label: Skyport\n", screen.Replace("\r", ""));
-		Assert.Contains("Lobby Entry(Clone)/Players: [1/3]", screen);
-		Assert.Contains("Lobby Entry(Clone)/Game Type: Total War", screen);
-		Assert.DoesNotContain("Secret", screen);
-		Assert.DoesNotContain("Packed", screen);
-		Assert.DoesNotContain("Broken", screen);
-		Assert.Contains("Lobby Canvas/Game Count: 4", screen);
-		Assert.Contains("Lobby Canvas/In Progress: 1", screen);
-		Assert.Contains("Lobby Canvas/Players: 5", screen);
+		Online(() =>
+		{
+			ToLobby();
+			string screen = Run("screen");
+			Assert.Contains("Lobby Entry(Clone)/Players: [1/3]", screen);
+			Assert.Contains("Lobby Entry(Clone)/Game Type: Total War", screen);
+			Assert.DoesNotContain("Secret", screen);
+			Assert.DoesNotContain("Packed", screen);
+			Assert.DoesNotContain("Broken", screen);
+			Assert.Contains("Lobby Canvas/Game Count: 4", screen);
+			Assert.Contains("Lobby Canvas/In Progress: 1", screen);
+			Assert.Contains("Lobby Canvas/Players: 4", screen);
 
-		Run("key Escape");
-		Runner.Frame();
-		Assert.Equal(Persistent.menuScene, SceneManager.activeSceneIndex);
-		Assert.Equal(Photon.Realtime.ClientState.PeerCreated, PhotonNetwork.NetworkClientState);
+			Run("key Escape");
+			Runner.Frame();
+			Assert.Equal(Persistent.menuScene, SceneManager.activeSceneIndex);
+			Assert.Equal(Photon.Realtime.ClientState.PeerCreated, PhotonNetwork.NetworkClientState);
+		});
 	}
 
 	[Fact]
 	public void LobbyHostsTheChosenGameTypeForTheChosenPlayersAndJoinsAListedGame()
 	{
-		ToLobby();
-		Click("Host");
-		Runner.Wait(0.5f);
-		Assert.Equal(Program.lobbyScene, SceneManager.activeSceneIndex);
-		Run("type Game Name Mine");
-		Assert.StartsWith("no entry", Run("pick Game Type 2"));
-		Run("pick Game Type 1");
-		Click("Host");
-		InGame("1 out of 2 have joined");
-		Assert.IsType<TotalWar>(Scene.data.gameType);
+		Online(() =>
+		{
+			ToLobby();
+			Click("Host");
+			Runner.Wait(0.5f);
+			Assert.Equal(Program.lobbyScene, SceneManager.activeSceneIndex);
+			Run("type Game Name Mine");
+			Assert.StartsWith("no entry", Run("pick Game Type 2"));
+			Run("pick Game Type 1");
+			Click("Host");
+			InGame("1 out of 2 have joined");
+			Assert.IsType<TotalWar>(Scene.data.gameType);
 
-		ToLobby();
-		Click("Skyport");
-		InGame("1 out of 3 have joined");
-		Assert.Equal("Skyport", PhotonNetwork.CurrentRoom.Name);
-		Assert.IsType<TotalWar>(Scene.data.gameType);
+			ToMenu();
+			ToLobby();
+			Click("Skyport");
+			InGame("1 out of 3 have joined");
+			Assert.Equal("Skyport", PhotonNetwork.CurrentRoom.Name);
+			Assert.IsType<TotalWar>(Scene.data.gameType);
+		});
 	}
 
 	[Fact]
 	public void FailuresAreShownAndTheLobbyCanHostAgain()
 	{
-		ToMenu();
-		Run("type Host Name Skyport");
-		Click("Host");
-		Runner.Wait(1f);
-		Assert.Contains("Label: Failed to create room: ", Run("screen"));
-		Run("type Join Name Nowhere");
-		Click("Join");
-		Runner.Wait(1f);
-		Assert.Contains("Label: Failed to join room: ", Run("screen"));
+		Online(() =>
+		{
+			Run("type Host Name Skyport");
+			Click("Host");
+			Until(() => Run("screen").Contains("Label: Failed to create room: "));
+			Run("type Join Name Nowhere");
+			Click("Join");
+			Until(() => Run("screen").Contains("Label: Failed to join room: "));
 
-		// A host that the server turns down (here: sent while off the server) can be tried again.
-		Click("Lobby");
-		Runner.Wait(0.5f);
-		Run("type Game Name Mine");
-		LobbyList list = System.Linq.Enumerable.First(Runner.SceneObjects, g => g.GetComponent<LobbyList>()).GetComponent<LobbyList>();
-		PhotonNetwork.Disconnect();
-		Click("Host");
-		list.OnCreateRoomFailed(0, "off the server");
-		PhotonNetwork.ConnectUsingSettings();
-		Click("Host");
-		InGame("1 out of 2 have joined");
+			// A host that the server turns down (here: sent while off the server) can be tried again.
+			Click("Lobby");
+			Until(() => Run("screen").Contains("Lobby Entry(Clone)/Label: Skyport"));
+			Run("type Game Name Mine");
+			LobbyList list = System.Linq.Enumerable.First(Runner.SceneObjects, g => g.GetComponent<LobbyList>()).GetComponent<LobbyList>();
+			PhotonNetwork.Disconnect();
+			Click("Host");
+			list.OnCreateRoomFailed(0, "off the server");
+			PhotonNetwork.ConnectUsingSettings();
+			Click("Host");
+			InGame("1 out of 2 have joined");
+		});
 	}
 }

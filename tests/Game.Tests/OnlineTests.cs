@@ -8,33 +8,13 @@ using Xunit;
 
 public class OnlineTests
 {
-	static string RepoRoot()
-	{
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "AssetBundles")))
-			dir = Path.GetDirectoryName(dir);
-		return dir;
-	}
-
-	static Process Start(string program, string argument, string server)
-	{
-		ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
-		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, program));
-		start.ArgumentList.Add(argument);
-		start.Environment["WEB_ROOT_MAP"] = "https://www.bundle-host.example/game/=" + RepoRoot() + "/";
-		if (server != null) start.Environment["PHOTON_SERVER"] = server;
-		Process process = Process.Start(start);
-		process.BeginErrorReadLine();
-		return process;
-	}
-
 	// The game's screen output for a commands file.
 	static string Play(string commands, string server)
 	{
 		string file = Path.GetTempFileName();
 		File.WriteAllText(file, commands);
 		try {
-			using (Process game = Start("Game.dll", file, server)) {
+			using (Process game = GameBoot.Start("Game.dll", file, server)) {
 				string output = game.StandardOutput.ReadToEnd();
 				Assert.True(game.WaitForExit(60000));
 				return output;
@@ -47,9 +27,9 @@ public class OnlineTests
 	[Fact]
 	public void HostAndJoinerReachSetUpTogether()
 	{
-		using (Process server = Start("PhotonServer.dll", "0", null)) {
+		string address;
+		using (Process server = GameBoot.StartServer(out address)) {
 			try {
-				string address = "localhost:" + Regex.Match(server.StandardOutput.ReadLine(), @"port (\d+)").Groups[1].Value;
 				// Clicks retried in case the other game is late: Join before the room exists fails, and Start
 				// Game shows only once the room is full.
 				Task<string> host = Task.Run(() => Play("type Host Name Skyfort\nclick Host\nwait 5\nclick Start Game\nwait 3\n" +
