@@ -25,7 +25,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void HostAndJoinerReachSetUpTogether()
+	public async Task HostAndJoinerReachSetUpTogether()
 	{
 		string address;
 		using (Process server = GameBoot.StartServer(out address)) {
@@ -36,7 +36,7 @@ public class OnlineTests
 					"click Start Game\nwait 3\nclick Start Game\nwait 7\nscreen\nwait 5\n", address));
 				Task<string> joiner = Task.Run(() => Play("type Join Name Skyfort\nwait 2\nclick Join\nwait 3\nclick Join\nwait 3\n" +
 					"click Join\nwait 10\nscreen\nwait 5\n", address));
-				foreach (string output in new[] { host.Result, joiner.Result }) {
+				foreach (string output in await Task.WhenAll(host, joiner)) {
 					Assert.Contains("Title: Set Up", output);
 					Assert.Contains("Click on your flagship when you're ready", output);
 					Assert.Equal(2, Regex.Matches(output, @"Airship\(Clone\)/Name: ").Count);
