@@ -129,7 +129,7 @@ public class CalculateResultsPhase : Phase {
         GameState.attacker = null;
         GameState.defender = null;
 
-        foreach (var order in Player.current.hand.cards) {
+        foreach (var order in Scene.data.players.SelectMany(p => p.hand.cards)) {
             (order as OrderDisplay).locked = false;
         }
     }

@@ -45,7 +45,7 @@ public class DiscardForBonus : ConditionalOption
 		}
 		Player.current.discardDeck.photonView.RPC("AddCardToDeck", RpcTarget.All, card.photonView.ViewID, Player.current.discardDeck.cards.Count);
 
-		Player.current.Log(card.owner.name + " played a card.", card.owner, () =>
+		Player.current.Log(card.owner.name + " discarded a card for " + bonusQuantity + " " + bonusToAward.name.ToLower() + ".", card.owner, () =>
 		{
 			card.notification.text = "Discarded using flagship ability by " + card.owner.name;
 			Player.current.hand.notificationCloseUp.ExamineCard(card);

@@ -114,8 +114,8 @@ public class DiscardForBonusEffect : OrderEffect
 
         owner.owner.discardDeck.photonView.RPC("AddCardToDeck", RpcTarget.All, owner.photonView.ViewID, owner.owner.discardDeck.cards.Count);
 
-        Player.current.Log(owner.name + " discarded a card for a bonus effect.", owner.owner, () => {
-            owner.notification.text = "Discarded using card effect by " + owner.name;
+        Player.current.Log(owner.owner.name + " discarded a card for a bonus effect.", owner.owner, () => {
+            owner.notification.text = "Discarded using card effect by " + owner.owner.name;
             Player.current.hand.notificationCloseUp.ExamineCard(owner);
         });
 

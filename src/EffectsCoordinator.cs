@@ -85,6 +85,8 @@ public class EffectsCoordinator : MonoBehaviourPun {
 
         cardToReturn.inDeck.RemoveCardFromDeck(viewId);
         cardToReturn.owner.hand.InsertCardBase(cardToReturn, 0);
+        foreach (Slot slot in cardToReturn.slots)
+            if (slot.upgrade && slot.upgrade.effect) slot.upgrade.effect.OnDiscarded();
         cardToReturn.locked = true;
         cardToReturn.owner.RegenerateBonuses();
 

@@ -17,6 +17,7 @@ public class EndCombatEffect : OrderEffect
         {
             op.AddSharedBonus(pair.bonus.Index, pair.value);
         }
+        op.RegenerateBonuses();
 
         if (Photon.Pun.PhotonNetwork.IsMasterClient)
         {

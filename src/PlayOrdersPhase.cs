@@ -108,6 +108,8 @@ public class PlayOrdersPhase : Phase {
 
         order.outline.Show(false);
         Player.current.hand.cardCloseUp.DismissCard(order);
+        Scene.data.phaseOptionsDisplay.Dismiss(passOption);
+        Player.current.hand.cardCloseUp.examineEvent.RemoveListener(ExaminedCard);
 
         order.photonView.RPC("Play", RpcTarget.AllBuffered);
         Player.current.photonView.RPC("SetArgs", RpcTarget.AllBuffered, "");

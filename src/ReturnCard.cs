@@ -20,7 +20,7 @@ public class ReturnCard : ConditionalOption
         Player.current.hand.cardCloseUp.DismissCard(card);
         Player.current.hand.deckCloseUp.DismissCard(card);
         card.inDeck.UnexamineDeck();
-        Scene.data.cardEffects.photonView.RPC("ReturnCard", RpcTarget.All, card.photonView.ViewID, card.owner.photonView.ViewID);
+        Scene.data.cardEffects.photonView.RPC("ReturnCard", RpcTarget.All, card.photonView.ViewID, Player.current.photonView.ViewID);
     }
 
     private void PhaseStarted(Phase phase)

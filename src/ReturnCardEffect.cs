@@ -17,6 +17,8 @@ public class ReturnCardEffect : ConditionalOption
         CardDisplay card = display.owner.owner;
         display.owner.Dismiss(this);
         Player.current.hand.cardCloseUp.DismissCard(card);
+        Player.current.hand.deckCloseUp.DismissCard(card);
+        card.inDeck.UnexamineDeck();
         Scene.data.cardEffects.photonView.RPC("ReturnCard", Photon.Pun.RpcTarget.All, card.photonView.ViewID, Player.current.photonView.ViewID);
     }
 

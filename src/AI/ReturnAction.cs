@@ -6,7 +6,7 @@ namespace AI {
   public class ReturnAction : DiscardOneAction {
     protected override void ActOnOrder(OrderDisplay order) {
       Debug.Log("AI attempting to return order " + order.name + " owned by " + order.owner.name);
-      Scene.data.cardEffects.photonView.RPC("ReturnCard", RpcTarget.All, order.photonView.ViewID, order.owner.photonView.ViewID);
+      Scene.data.cardEffects.photonView.RPC("ReturnCard", RpcTarget.All, order.photonView.ViewID, player.photonView.ViewID);
     }
   }
 }

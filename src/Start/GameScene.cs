@@ -14,7 +14,7 @@ public static partial class Program
 	{
 		"Long Guns", "Spyglass", "Armor Plates", "Light Rigging", "Prize Crew", "Fresh Recruits",
 		"Boarding Party", "Signal Officer", "Dispatches", "Sharpshooters", "Smoke Screen", "Jammed Hatches",
-		"Cut Cables", "Repair Crew", "Trade Charter", "Recall Signal", "Reserve Stores", "Sabotage"
+		"Cut Cables", "Repair Crew", "Trade Charter", "Recall Signal", "Reserve Stores", "Sabotage", "Grapeshot"
 	};
 
 	static void BuildGame()
