@@ -105,6 +105,8 @@ public class DeckDisplay : MonoBehaviourPun {
 		CardDisplay card = cards[index];
 		cards.RemoveAt(index);
 
+		if (card.BeingExaminedInDeck)
+			Player.current.hand.deckCloseUp.DismissCard(card);
 		card.inDeck = null;
 		card.RemoveState(CardDisplay.CardState.Type.InDeck);
 

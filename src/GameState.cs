@@ -158,7 +158,8 @@ public class GameState : MonoBehaviourPun {
 
 		if (currentPhase) {
 			currentPhase.StartTurn();
-			startedTurnEvent.Invoke(turnOwner);
+			if (turnOwner == Scene.data.GetPlayerByViewId(viewID))
+				startedTurnEvent.Invoke(turnOwner);
 		}
 	}
 

@@ -365,7 +365,7 @@ public class Player : MonoBehaviourPun, IPunInstantiateMagicCallback
 			sharedBonuses.Remove(Scene.data.bonusList.bonuses[bonusIndex]);
 		}
 
-		if (bonusIndex == Scene.data.bonusList.hullBonus.Index &&
+		if (!eliminated && bonusIndex == Scene.data.bonusList.hullBonus.Index &&
 		    GetBonusCount(Scene.data.bonusList.bonuses[bonusIndex], AllBonuses) == 0) {
 			eliminated = true;
 			this.playerEliminatedEvent.Invoke(this);

@@ -19,12 +19,13 @@ public class TotalWar : GameType
 		
 		if (_eliminatedPlayerCount == Scene.data.players.Count - 1)
 		{
-			EndGame();
+			Scene.data.gameState.endedPhaseEvent.AddListener(EndGame);
 		}
 	}
 	
-	private void EndGame()
+	private void EndGame(Phase endedPhase)
 	{
+		Scene.data.gameState.endedPhaseEvent.RemoveListener(EndGame);
 		TotalWarPhase totalWarPhase = null;
 		foreach (Phase phase in Scene.data.gameState.Phases)
 		{

@@ -12,7 +12,7 @@ static class GameBoot
 	public static Player Human => Player.current;
 	public static Player Bot => Scene.data.players.First(p => p is AIPlayer);
 
-	static string RepoRoot()
+	public static string RepoRoot()
 	{
 		string dir = AppContext.BaseDirectory;
 		while (!Directory.Exists(Path.Combine(dir, "AssetBundles")))
