@@ -111,6 +111,9 @@ public class SelectEnemyPhase : Phase
 	{
 		Debug.Log("Passing turn");
 
+		foreach (Player p in Scene.data.players)
+			p.airship.selectionTrigger.Disable();
+
 		Player.current.photonView.RPC("SetArgs", RpcTarget.All, "pass");
 
 		//Check if each player has chosen to pass yet

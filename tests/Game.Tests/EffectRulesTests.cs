@@ -98,6 +98,8 @@ public class EffectRulesTests
 
 		Assert.Same(bot.hand, target.inHand);
 		Assert.Empty(human.hand.deckCloseUp.examiningCards);
+		Assert.True(target.locked);
+		Assert.Same(bot, State.turnOwner);
 	}
 
 	[Fact]

@@ -172,26 +172,6 @@ public class EffectTests
 	}
 
 	[Fact]
-	public void SecondThoughtsReturnsAnEnemyOrderToItsHandAndPassesTheTurn()
-	{
-		ToCombat(seed: 15); // the human commands Orsk, whose advisor offers Second Thoughts
-		Player human = Human, bot = Bot;
-		Play((OrderDisplay)human.hand.cards[0]);
-		OrderDisplay target = (OrderDisplay)bot.hand.cards[0];
-		BotPlays(target);
-		Play(Upgraded(human, Top, "Recall Signal Upgrade"));
-		Assert.IsType<ReturnEffectPhase>(State.currentPhase);
-
-		human.hand.cardCloseUp.ExamineCard(target);
-		Assert.IsType<ReturnCardEffect>(target.optionsDisplay._displaying[0].option);
-		Click("Return to hand");
-
-		Assert.Same(bot.hand, target.inHand);
-		Assert.True(target.locked);
-		AssertTurnPassedTo(bot);
-	}
-
-	[Fact]
 	public void JammedHatchesCleanedUpAfterTheBidLeavesTheNextRoundsLockWorking()
 	{
 		ToCombat();
