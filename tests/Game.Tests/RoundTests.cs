@@ -34,8 +34,10 @@ public class RoundTests
 		State.SwitchPhase(Asset<Phase>("Select Enemy Phase"), Human);
 		State.SwitchTurn(Human);
 
-		((SelectEnemyPhase)State.currentPhase).ClickedOnPlayer(Human, Human);
-		Assert.IsType<GainCrystalsPhase>(State.currentPhase);
+		Click("Attack Target"); // the human's own airship: a pass
+		Assert.True(Runner.RunUntil(() => State.currentPhase is GainCrystalsPhase, 1f));
+		// The targets are put away: a later click on an airship passes no more.
+		Assert.All(Scene.data.players, p => Assert.False(p.airship.selectionTrigger.trigger.enabled));
 	}
 
 	[Fact]
