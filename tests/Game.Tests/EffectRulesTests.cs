@@ -11,25 +11,6 @@ public class EffectRulesTests
 {
 	const int Top = 0, Bottom = 2;
 
-	static OrderDisplay Upgraded(Player player, int slot, string upgrade)
-	{
-		OrderDisplay order = (OrderDisplay)player.hand.cards.First(c => !((OrderDisplay)c).slots[slot].upgrade);
-		order.slots[slot].InstallUpgrade(Asset<Upgrade>(upgrade), order);
-		return order;
-	}
-
-	static void Play(OrderDisplay order)
-	{
-		((PlayOrdersPhase)State.currentPhase).PlayOrder(order);
-	}
-
-	static string Screen()
-	{
-		StringWriter output = new StringWriter();
-		Commands.Execute("screen", output);
-		return output.ToString();
-	}
-
 	static string Label(Player player, Bonus bonus)
 	{
 		return player.airship.constantCounters.First(c => c.bonus == bonus).label.text;

@@ -10,14 +10,6 @@ public class EffectTests
 {
 	const int Top = 0, Bottom = 2;
 
-	// A hand order with a market upgrade installed in its slot, as buying one does.
-	static OrderDisplay Upgraded(Player player, int slot, string upgrade)
-	{
-		OrderDisplay order = (OrderDisplay)player.hand.cards.First(c => !((OrderDisplay)c).slots[slot].upgrade);
-		order.slots[slot].InstallUpgrade(Asset<Upgrade>(upgrade), order);
-		return order;
-	}
-
 	static void BotPlays(OrderDisplay order)
 	{
 		order.photonView.RPC("Play", RpcTarget.All);

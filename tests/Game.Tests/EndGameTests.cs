@@ -10,29 +10,16 @@ using static GameBoot;
 
 public class EndGameTests
 {
-	static string Screen()
-	{
-		StringWriter output = new StringWriter();
-		Commands.Execute("screen", output);
-		return output.ToString();
-	}
-
 	// Hosts a Total War game for this one human and the bots, up to the dealt hands.
 	static void ToTotalWar(int bots)
 	{
-		Environment.SetEnvironmentVariable("WEB_ROOT_MAP", "https://www.bundle-host.example/game/=" + RepoRoot() + "/");
-		Runner.Reset();
-		PlayerPrefs.SetInt("maxParticipants", 1);
-		Program.Setup();
-		Assert.True(Runner.RunUntil(() => SceneManager.activeSceneIndex == Persistent.menuScene, 1f));
-		Runner.Frame();
+		ToMenu();
+		Click("Fewer Players Online");
 		for (int i = 0; i < bots; i++)
 			Click("More Bots");
-		Commands.Execute("pick Game Type 1", new StringWriter());
+		Run("pick Game Type 1");
 		Click("Host");
-		Assert.True(Runner.RunUntil(() => Persistent.data, 1f));
-		typeof(Persistent).GetField("_seed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-			.SetValue(Persistent.data, 1);
+		FixShuffleSeed();
 		Assert.True(Runner.RunUntil(() => Screen().Contains("Start Game"), 10f));
 		Click("Start Game");
 		Assert.True(Runner.RunUntil(() => State.currentPhase is SetupPhase && Human.flagship, 10f));

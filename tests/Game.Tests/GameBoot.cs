@@ -20,11 +20,44 @@ static class GameBoot
 		return dir;
 	}
 
-	public static void Click(string name)
+	public static string Run(string command)
 	{
 		StringWriter output = new StringWriter();
-		Commands.Execute("click " + name, output);
-		Assert.StartsWith("clicked", output.ToString());
+		Commands.Execute(command, output);
+		return output.ToString();
+	}
+
+	public static string Screen() => Run("screen");
+
+	public static void Click(string name)
+	{
+		Assert.StartsWith("clicked", Run("click " + name));
+	}
+
+	// The menu, as the start opens it.
+	public static void ToMenu()
+	{
+		Environment.SetEnvironmentVariable("WEB_ROOT_MAP", "https://www.bundle-host.example/game/=" + RepoRoot() + "/");
+		Runner.Reset();
+		Program.Setup();
+		Assert.True(Runner.RunUntil(() => SceneManager.activeSceneIndex == Persistent.menuScene, 1f));
+		Runner.Frame();
+	}
+
+	// Persistent's shuffle seed comes from the clock; the tests fix it so that hands repeat.
+	public static void FixShuffleSeed()
+	{
+		Assert.True(Runner.RunUntil(() => Persistent.data, 1f));
+		typeof(Persistent).GetField("_seed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+			.SetValue(Persistent.data, 1);
+	}
+
+	// A hand order with a market upgrade installed in its slot, as buying one does.
+	public static OrderDisplay Upgraded(Player player, int slot, string upgrade)
+	{
+		OrderDisplay order = (OrderDisplay)player.hand.cards.First(c => !((OrderDisplay)c).slots[slot].upgrade);
+		order.slots[slot].InstallUpgrade(Asset<Upgrade>(upgrade), order);
+		return order;
 	}
 
 	public static void Play(OrderDisplay order)
@@ -36,12 +69,12 @@ static class GameBoot
 	// other than 0 picks the flagships.
 	public static void ToDealtHands(int bots = 1, int seed = 0)
 	{
-		Environment.SetEnvironmentVariable("WEB_ROOT_MAP", "https://www.bundle-host.example/game/=" + RepoRoot() + "/");
 		string seedSetting = Environment.GetEnvironmentVariable("UNITY_SEED");
 		if (seed != 0)
 			Environment.SetEnvironmentVariable("UNITY_SEED", seed.ToString());
 		Runner.Reset();
 		Environment.SetEnvironmentVariable("UNITY_SEED", seedSetting);
+		Environment.SetEnvironmentVariable("WEB_ROOT_MAP", "https://www.bundle-host.example/game/=" + RepoRoot() + "/");
 		Program.Setup();
 		Assert.True(Runner.RunUntil(() => SceneManager.activeSceneIndex == Persistent.menuScene, 1f));
 		Runner.Frame();
@@ -49,10 +82,7 @@ static class GameBoot
 		for (int i = 0; i < bots; i++)
 			Click("More Bots");
 		Click("Play");
-		// Persistent's shuffle seed comes from the clock; the tests fix it so that hands repeat.
-		Assert.True(Runner.RunUntil(() => Persistent.data, 1f));
-		typeof(Persistent).GetField("_seed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-			.SetValue(Persistent.data, 1);
+		FixShuffleSeed();
 		Assert.True(Runner.RunUntil(() => Scene.data && State.currentPhase is SetupPhase && Human && Human.flagship, 10f));
 		Runner.Wait(0.5f);
 		Click(Human.flagship.name);

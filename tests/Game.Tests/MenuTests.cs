@@ -14,13 +14,6 @@ using static GameBoot;
 
 public class MenuTests
 {
-	static string Run(string command)
-	{
-		StringWriter output = new StringWriter();
-		Commands.Execute(command, output);
-		return output.ToString();
-	}
-
 	// Frames until the server's answers have come, on the clock.
 	static void Until(Func<bool> condition)
 	{
@@ -64,15 +57,6 @@ public class MenuTests
 				server.Kill(true);
 			}
 		}
-	}
-
-	static void ToMenu()
-	{
-		Environment.SetEnvironmentVariable("WEB_ROOT_MAP", "https://www.bundle-host.example/game/=" + RepoRoot() + "/");
-		Runner.Reset();
-		Program.Setup();
-		Assert.True(Runner.RunUntil(() => SceneManager.activeSceneIndex == Persistent.menuScene, 1f));
-		Runner.Frame();
 	}
 
 	static void ToLobby()

@@ -9,13 +9,6 @@ using static GameBoot;
 
 public class RoundTests
 {
-	static string Screen()
-	{
-		StringWriter output = new StringWriter();
-		Commands.Execute("screen", output);
-		return output.ToString();
-	}
-
 	static bool Shown(string label)
 	{
 		return Screen().Contains("/Label: " + label + "\n");

@@ -5,25 +5,15 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static GameBoot;
 
 public class StartTests
 {
-	static string Run(string command)
-	{
-		StringWriter output = new StringWriter();
-		Commands.Execute(command, output);
-		return output.ToString();
-	}
-
 	[Fact]
 	public void MenuToSpeedPhaseAgainstBots()
 	{
 		const int bots = 2;
-		Environment.SetEnvironmentVariable("WEB_ROOT_MAP", "https://www.bundle-host.example/game/=" + GameBoot.RepoRoot() + "/");
-		Runner.Reset();
-		Program.Setup();
-		Assert.True(Runner.RunUntil(() => SceneManager.activeSceneIndex == Persistent.menuScene, 1f));
-		Runner.Frame();
+		ToMenu();
 
 		for (int i = 0; i < bots; i++)
 			Assert.StartsWith("clicked", Run("click More Bots"));

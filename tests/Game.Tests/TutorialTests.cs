@@ -14,26 +14,12 @@ public class TutorialTests
 	static Tutorial Tut => Scene.data.tutorial;
 	static TutorialStep Running => Tut.steps[Tut.currentStep];
 
-	static string RepoRoot()
-	{
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "AssetBundles")))
-			dir = Path.GetDirectoryName(dir);
-		return dir;
-	}
-
 	// Returns the log from the menu to the tutorial's first step.
 	static string StartTutorial() => Log(() =>
 	{
-		Environment.SetEnvironmentVariable("WEB_ROOT_MAP", "https://www.bundle-host.example/game/=" + RepoRoot() + "/");
-		Runner.Reset();
-		Program.Setup();
-		Assert.True(Runner.RunUntil(() => SceneManager.activeSceneIndex == Persistent.menuScene, 1f));
-		Runner.Frame();
+		ToMenu();
 		Click("Tutorial");
-		Assert.True(Runner.RunUntil(() => Persistent.data, 1f));
-		typeof(Persistent).GetField("_seed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-			.SetValue(Persistent.data, 1);
+		FixShuffleSeed();
 		Assert.True(Runner.RunUntil(() => Scene.data && Tut && Tut.currentStep > 0, 10f));
 	});
 
