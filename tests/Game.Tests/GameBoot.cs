@@ -101,6 +101,20 @@ static class GameBoot
 			State.effectQueue.Count == 0, 20f));
 	}
 
+	// The human's purchase turn after playing its first order, which is returned; bought is an
+	// affordable market order whose upgrade fits a free slot of the played one.
+	public static OrderDisplay ToPurchaseTurn(out OrderDisplay bought)
+	{
+		ToCombat();
+		OrderDisplay played = (OrderDisplay)Human.hand.cards[0];
+		Play(played);
+		State.SwitchPhase(Asset<Phase>("Buy or Replace Orders Phase"), Human);
+		State.SwitchTurn(Human);
+		bought = Scene.data.market.columns.SelectMany(c => c.cards).OfType<OrderDisplay>()
+			.First(m => m.Cost <= Human.CrystalCount && !played.slots[m.UpgradeSlotIndex].upgrade);
+		return played;
+	}
+
 	// What the game logs (to standard error) while act runs.
 	public static string Log(Action act)
 	{

@@ -122,14 +122,10 @@ public class RoundTests
 	[Fact]
 	public void CraftingWithTooFewCrystalsShowsTheNotification()
 	{
-		ToCombat();
+		OrderDisplay bought;
+		OrderDisplay played = ToPurchaseTurn(out bought);
 		Player human = Human;
-		OrderDisplay played = (OrderDisplay)human.hand.cards[0];
-		((PlayOrdersPhase)State.currentPhase).PlayOrder(played);
-		State.SwitchPhase(Asset<Phase>("Buy or Replace Orders Phase"), human);
-		State.SwitchTurn(human);
-		human.hand.cardCloseUp.ExamineCard(Scene.data.market.columns.SelectMany(c => c.cards).OfType<OrderDisplay>()
-			.First(m => m.Cost <= human.CrystalCount && !played.slots[m.UpgradeSlotIndex].upgrade));
+		human.hand.cardCloseUp.ExamineCard(bought);
 		Click("Purchase order");
 		Drain(human);
 
