@@ -87,8 +87,7 @@ public static partial class Program
 		// Signed in: the Lobby opens.
 		SetPrefInt onlinePref = canvas.gameObject.AddComponent<SetPrefInt>();
 		onlinePref.prefName = "online";
-		if (PlayerPrefs.GetString("onlineName", "") != "")
-			onlinePref.SetPref(1);
+		onlinePref.SetPref(1);
 
 		// Bots and players online share the four seats (flagships and seat rotations).
 		IncrementSetting bots = Setting(canvas, "Bots", "botPlayers", 0, 0, 4);

@@ -160,8 +160,6 @@ namespace Photon.Pun
 			Hashtable properties = new Hashtable();
 			RoomInfo.Merge(properties, roomOptions.CustomRoomProperties);
 			Room room = new Room(roomName, roomOptions.MaxPlayers, properties);
-			room.isVisible = roomOptions.IsVisible;
-			room.lobbyKeys = roomOptions.CustomRoomPropertiesForLobby;
 			serverRooms.Add(room);
 			room.Add(LocalPlayer);
 			EnterRoom(room, true);
@@ -202,8 +200,8 @@ namespace Photon.Pun
 			return true;
 		}
 
-		// The lobby lists the server's visible rooms, each with the properties its host shows in the lobby;
-		// the stand-in server sends the list again whenever its rooms change.
+		// The stand-in server lists its visible rooms, each with the properties its host shows in the lobby,
+		// and sends the list again whenever its rooms change; a game on its own has none to list.
 		public static bool JoinLobby()
 		{
 			if (!ReadyForMatchmaking("JoinLobby")) return false;
@@ -212,10 +210,7 @@ namespace Photon.Pun
 				return true;
 			}
 			Callback<ILobbyCallbacks>(target => target.OnJoinedLobby());
-			List<RoomInfo> list = new List<RoomInfo>();
-			foreach (Room room in serverRooms)
-				if (room.isVisible) list.Add(room.LobbyInfo());
-			Callback<ILobbyCallbacks>(target => target.OnRoomListUpdate(list));
+			Callback<ILobbyCallbacks>(target => target.OnRoomListUpdate(new List<RoomInfo>()));
 			return true;
 		}
 

@@ -57,8 +57,6 @@ namespace Photon.Realtime
 		internal readonly List<Player> players = new List<Player>();
 		internal Player masterClient;
 		internal int nextActor = 1;
-		internal bool isVisible = true;
-		internal string[] lobbyKeys;
 
 		internal Room(string name, int maxPlayers, Hashtable properties) : base(name, maxPlayers, properties)
 		{
@@ -70,16 +68,6 @@ namespace Photon.Realtime
 			if (this == PhotonNetwork.CurrentRoom)
 				PhotonNetwork.Send(new JsonObject { ["op"] = "roomProperties", ["properties"] = ServerLink.Encode(propertiesToSet) });
 			return true;
-		}
-
-		// What the lobby sees of the room: only the properties named for the lobby.
-		internal RoomInfo LobbyInfo()
-		{
-			Hashtable shown = new Hashtable();
-			if (lobbyKeys != null)
-				foreach (string key in lobbyKeys)
-					if (CustomProperties.ContainsKey(key)) shown[key] = CustomProperties[key];
-			return new RoomInfo(Name, MaxPlayers, shown);
 		}
 
 		internal void Add(Player player)

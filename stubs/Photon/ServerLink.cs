@@ -87,7 +87,6 @@ namespace Photon.Pun
 				case string s: return s;
 				case int i: return i;
 				case bool b: return b;
-				case float f: return new JsonObject { ["float"] = f };
 				case int[] ints: return new JsonArray(ints.Select(i => (JsonNode)i).ToArray());
 				case Vector3 v: return new JsonObject { ["vector"] = new JsonArray(v.x, v.y, v.z) };
 				case Quaternion q: return new JsonObject { ["rotation"] = new JsonArray(q.x, q.y, q.z, q.w) };
@@ -102,7 +101,6 @@ namespace Photon.Pun
 			if (node == null) return null;
 			if (node is JsonArray ints) return ints.Select(i => (int)i).ToArray();
 			if (node is JsonObject tagged) {
-				if (tagged["float"] != null) return (float)tagged["float"];
 				float[] n = (tagged["vector"] ?? tagged["rotation"]).AsArray().Select(x => (float)x).ToArray();
 				return n.Length == 3 ? (object)new Vector3(n[0], n[1], n[2]) : new Quaternion(n[0], n[1], n[2], n[3]);
 			}

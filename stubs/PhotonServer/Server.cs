@@ -139,9 +139,6 @@ static class Server
 				if (room == null) return;
 				Relay(client, line, op == "instantiate" || (bool)message["buffered"]);
 				break;
-			default:
-				Console.Error.WriteLine("Unknown message: " + op);
-				break;
 		}
 	}
 

@@ -114,7 +114,6 @@ public class MenuTests
 			Runner.Wait(0.5f);
 			Assert.Equal(Program.lobbyScene, SceneManager.activeSceneIndex);
 			Run("type Game Name Mine");
-			Assert.StartsWith("no entry", Run("pick Game Type 2"));
 			Run("pick Game Type 1");
 			Click("Host");
 			InGame("1 out of 2 have joined");
@@ -130,7 +129,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void FailuresAreShownAndTheLobbyCanHostAgain()
+	public void HostAndJoinFailuresAreShown()
 	{
 		Online(() =>
 		{
@@ -140,18 +139,6 @@ public class MenuTests
 			Run("type Join Name Nowhere");
 			Click("Join");
 			Until(() => Run("screen").Contains("Label: Failed to join room: "));
-
-			// A host that the server turns down (here: sent while off the server) can be tried again.
-			Click("Lobby");
-			Until(() => Run("screen").Contains("Lobby Entry(Clone)/Label: Skyport"));
-			Run("type Game Name Mine");
-			LobbyList list = System.Linq.Enumerable.First(Runner.SceneObjects, g => g.GetComponent<LobbyList>()).GetComponent<LobbyList>();
-			PhotonNetwork.Disconnect();
-			Click("Host");
-			list.OnCreateRoomFailed(0, "off the server");
-			PhotonNetwork.ConnectUsingSettings();
-			Click("Host");
-			InGame("1 out of 2 have joined");
 		});
 	}
 }

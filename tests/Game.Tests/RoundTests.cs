@@ -48,7 +48,7 @@ public class RoundTests
 	}
 
 	[Fact]
-	public void TheExtraCrystalGoesToThePlayerWhoseFlagshipHoldsIt()
+	public void TheExtraCrystalGoesToThePlayerWhoseFlagshipHoldsItAndTheDiscardLeavesTheCloseUp()
 	{
 		ToDealtHands();
 		Player human = Human, bot = Bot;
@@ -60,16 +60,7 @@ public class RoundTests
 		human.hand.cardCloseUp.ExamineCard(human.hand.cards[0]);
 		Click("Discard for 2 crystal");
 		Assert.Equal(crystals + 2, human.CrystalCount);
-	}
-
-	[Fact]
-	public void ACardDiscardedForCrystalsLeavesTheCloseUp()
-	{
-		ToDealtHands();
-		State.SwitchPhase(Asset<Phase>("Gain Crystals Phase"), Human);
-		Human.hand.cardCloseUp.ExamineCard(Human.hand.cards[0]);
-		Click("Discard for " + ((GainCrystalsPhase)State.currentPhase).numCrystalsToGain + " crystal");
-		Assert.Empty(Human.hand.cardCloseUp.examiningCards);
+		Assert.Empty(human.hand.cardCloseUp.examiningCards);
 	}
 
 	[Fact]

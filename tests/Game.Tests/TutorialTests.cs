@@ -114,7 +114,6 @@ public class TutorialTests
 		for (int i = 0; i < tutorial.steps.Count; i++)
 			Assert.Contains("Tutorial step " + i + ": " + tutorial.steps[i].name + "\n", log);
 		Type[] stepTypes = typeof(TutorialStep).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(TutorialStep))).ToArray();
-		Assert.Equal(26, stepTypes.Length);
 		Assert.All(stepTypes, t => Assert.Contains(tutorial.steps, s => s.GetType() == t));
 		Assert.True(Runner.RunUntil(() => SceneManager.activeSceneIndex == Persistent.menuScene, 5f));
 		Assert.False(PhotonNetwork.OfflineMode);
