@@ -83,6 +83,7 @@ public class BuyReplaceOrdersPhase : Phase {
         Scene.data.market.photonView.RPC("Regenerate", RpcTarget.All);
         Player.current.photonView.RPC("RaiseFromMarket", RpcTarget.All);
         Player.current.hand.DismissAllCloseups();
+        Scene.data.market.HideMarketOptions();
         Player.current.airship.marketElevator.onFinishedMoving = () => {
             Debug.Log(Player.current.name + " finished raising from market");
             Scene.data.marketDescent.descendAnimator.SetBool("Visible", true);

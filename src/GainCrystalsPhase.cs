@@ -141,6 +141,7 @@ public class GainCrystalsPhase : Phase {
 
     public override void EndPhase()
     {
+        Player.current.hand.DismissAllCloseups();
         for (int i = 0; i < Scene.data.players.Count; i++)
         {
             var j = i;

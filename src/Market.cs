@@ -123,7 +123,7 @@ public class Market : MonoBehaviourPun {
 
 		confirm.confirmationLabel.text = "Really replace row for " + replaceRowCost + " crystals?";
 		confirm.onConfirmed = () => {
-			DiscardRow(row);
+			if (Player.current.airship.marketElevator.descended) DiscardRow(row);
 		};
 	}
 
@@ -138,7 +138,7 @@ public class Market : MonoBehaviourPun {
 
 		confirm.confirmationLabel.text = "Really replace column for " + replaceRowCost + " crystals?";
 		confirm.onConfirmed = () => {
-			DiscardColumn(col);
+			if (Player.current.airship.marketElevator.descended) DiscardColumn(col);
 		};
 	}
 

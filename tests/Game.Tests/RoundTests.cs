@@ -73,6 +73,17 @@ public class RoundTests
 	}
 
 	[Fact]
+	public void TheCrystalsPhasePutsAnExaminedOrderAwayWithItsDiscardOption()
+	{
+		ToDealtHands();
+		State.SwitchPhase(Asset<Phase>("Gain Crystals Phase"), Human);
+		Human.hand.cardCloseUp.ExamineCard(Human.hand.cards[0]);
+		Click("Done");
+		Assert.True(Runner.RunUntil(() => State.currentPhase is GainReputationPhase, 5f));
+		Assert.DoesNotContain("Discard for", Screen());
+	}
+
+	[Fact]
 	public void EachPlayerBuysInOneTurnThoughThePurchaseGoesThroughCrafting()
 	{
 		ToDealtHands();
@@ -131,5 +142,21 @@ public class RoundTests
 
 		human.hand.cardCloseUp.ExamineCard(played);
 		Assert.Contains("Notification: Not enough crystals to upgrade this card", Screen());
+	}
+
+	[Fact]
+	public void FinishHidesTheMarketOptionsAndNoRowIsReplacedAfterIt()
+	{
+		ToPurchaseTurn(out _);
+		Human.AddSharedBonus(Scene.data.bonusList.crystalsBonus.Index, Market.replaceRowCost);
+		int crystals = Human.CrystalCount;
+		Assert.True(Runner.RunUntil(() => Shown("Finish") && Shown("Replace row 1"), 10f));
+		Click("Replace row 1");
+		Click("Finish");
+		Runner.Wait(0.7f);
+		Assert.DoesNotContain("Replace", Screen());
+		Assert.True(Runner.RunUntil(() => State.currentPhase is BidPhase, 10f));
+		Click("Yes");
+		Assert.Equal(crystals, Human.CrystalCount);
 	}
 }
