@@ -145,6 +145,30 @@ public class TutorialTests
 	}
 
 	[Fact]
+	public void FireIsRefusedWhileItsNarrationIsShownAndThePlayGoesOnOnceClosed()
+	{
+		StartTutorial();
+		PlayTo("Tut Combat");
+		Assert.True(Runner.RunUntil(() => Narrator, 5f));
+		CardDisplay fire = InHand("Fire");
+		Human.hand.cardCloseUp.ExamineCard(fire);
+		Assert.StartsWith("no object", Run("click Play"));
+		Human.hand.cardCloseUp.ExamineCard(fire);
+		PlayTo("Tut AI Plays");
+	}
+
+	[Fact]
+	public void NarrationsAskForGotItBeforeTheOrderTheirStepCountsAsRead()
+	{
+		StartTutorial();
+		foreach (string step in new[] { "Tut Draw", "Tut Market" })
+		{
+			PlayTo(step);
+			Assert.True(Runner.RunUntil(() => Narrator && Narrator.speech.text.Contains("Press Got it, then click"), 5f));
+		}
+	}
+
+	[Fact]
 	public void IldroTargetsTheHumanAndFiresOnHisOwnTurn()
 	{
 		StartTutorial();
