@@ -80,11 +80,21 @@ public class DiscardForBonusEffect : OrderEffect
             return false;
         }
 
+        if (!Scene.data.phaseOptionsDisplay._displaying.Exists(d => d.option == ((PlayOrdersPhase)GameState.currentPhase).passOption))
+        {
+            return false;
+        }
+
         return true;
     }
 
     void OnDiscarded(ConditionalOptionDisplay discardedFromDisplay)
     {
+        if (!Validate(owner))
+        {
+            return;
+        }
+
         owner.inHand.cardCloseUp.DismissCard(owner);
 
         foreach(BonusQuantityPair pair in gainBonusesOnDiscard)

@@ -8,7 +8,7 @@ public class DiscardRandomFromOpHand : OrderEffect
 {
     public override void OnPlayed()
     {
-        if (player.lockedDiscard)
+        if (player.lockedDiscard || Scene.data.GetNextCombatant(player).hand.cards.Count == 0)
         {
             base.OnPlayed();
             return;

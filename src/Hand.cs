@@ -138,6 +138,7 @@ public class Hand : MonoBehaviourPun {
 		card.RemoveState(CardDisplay.CardState.Type.Hand);
 
 		card.inHand = null;
+		(card as OrderDisplay).locked = false;
 		card.EnableShadow();
 		card.tokenDisplay.SetActive(true);
 

@@ -58,6 +58,8 @@ public class PlayOrdersPhase : Phase {
             Scene.data.phaseOptionsDisplay.Dismiss(passOption);
             Player.current.hand.cardCloseUp.examineEvent.RemoveListener(ExaminedCard);
             Player.current.hand.cardCloseUp.dismissEvent.RemoveListener(DismissedCard);
+            foreach (CardDisplay card in new List<CardDisplay>(_activePlayOptions.Keys))
+                DismissedCard(null, card);
         }
     }
 
@@ -149,5 +151,7 @@ public class PlayOrdersPhase : Phase {
         Player.current.hand.cardCloseUp.examineEvent.RemoveListener(ExaminedCard);
         Scene.data.phaseOptionsDisplay.Dismiss(passOption);
         DestroyImmediate(passOption);
+        foreach (CardDisplay card in new List<CardDisplay>(_activePlayOptions.Keys))
+            DismissedCard(null, card);
     }
 }

@@ -10,7 +10,7 @@ namespace AI {
       foreach(var cardRaw in player.hand.cards) {
         var card = cardRaw as OrderDisplay;
         foreach(var slot in card.slots) {
-          if(slot.upgrade && slot.upgrade.effect && slot.upgrade.effect.name.StartsWith(effect.name)) {
+          if(!card.locked && slot.upgrade && slot.upgrade.effect && slot.upgrade.effect.name.StartsWith(effect.name)) {
             card.photonView.RPC("Play", Photon.Pun.RpcTarget.All);
             return;
           }

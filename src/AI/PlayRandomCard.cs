@@ -5,7 +5,11 @@ namespace AI {
   public class PlayRandomCard : PlayAction {
     protected override void Play() {
       Debug.Log("AI playing random order");
-      player.hand.cards[Random.Range(0, player.hand.cards.Count)].photonView.RPC("Play", Photon.Pun.RpcTarget.All);
+      var unlocked = player.hand.cards.FindAll(c => !(c as OrderDisplay).locked);
+      if(unlocked.Count > 0)
+        unlocked[Random.Range(0, unlocked.Count)].photonView.RPC("Play", Photon.Pun.RpcTarget.All);
+      else
+        pass.Execute();
     }
   } // PlayRandomCard
 } // AI

@@ -154,6 +154,62 @@ public class EffectRulesTests
 	}
 
 	[Fact]
+	public void PrizeCrewsDiscardDoesNothingWhileAPlayedOrdersEffectsResolve()
+	{
+		ToCombat();
+		OrderDisplay prize = Upgraded(Human, Top, "Prize Crew Upgrade");
+		Human.hand.cardCloseUp.ExamineCard(prize);
+		Play(Upgraded(Human, Top, "Signal Officer Upgrade"));
+
+		Click("Discard for bonus");
+
+		Assert.Same(Human.hand, prize.inHand);
+		Assert.True(Runner.RunUntil(() => State.turnOwner == Bot, 5f));
+	}
+
+	[Fact]
+	public void BoardingPartyAgainstAnEmptyHandHandsTheTurnOn()
+	{
+		ToCombat();
+		foreach (CardDisplay card in Bot.hand.cards.ToList())
+			Bot.hand.RemoveCard(card);
+
+		Play(Upgraded(Human, Top, "Boarding Party Upgrade"));
+
+		Assert.Same(Bot, State.turnOwner);
+	}
+
+	[Fact]
+	public void TheAIPlaysNoLockedOrder()
+	{
+		ToCombat();
+		Upgraded(Bot, Top, "Recall Signal Upgrade");
+		foreach (CardDisplay card in Bot.hand.cards)
+			((OrderDisplay)card).locked = true; // as EffectsCoordinator.ReturnCard leaves them
+		int held = Bot.hand.cards.Count;
+
+		foreach (string action in new[] { "AI Play Recall Signal", "AI Play Random" })
+		{
+			BotWillChoose(action);
+			Play((OrderDisplay)Human.hand.cards[0]);
+			Assert.True(Runner.RunUntil(() => State.turnOwner == Human, 10f));
+			Assert.Equal(held, Bot.hand.cards.Count);
+		}
+	}
+
+	[Fact]
+	public void AReturnedOrderDiscardedFromTheHandIsNoLongerLocked()
+	{
+		ToCombat();
+		foreach (CardDisplay card in Bot.hand.cards)
+			((OrderDisplay)card).locked = true; // as EffectsCoordinator.ReturnCard leaves them
+
+		Play(Upgraded(Human, Top, "Boarding Party Upgrade"));
+
+		Assert.False(((OrderDisplay)Bot.discardDeck.cards.Last()).locked);
+	}
+
+	[Fact]
 	public void AFlagshipDiscardForBonusIsLoggedAsADiscard()
 	{
 		ToCombat(seed: 2);

@@ -34,6 +34,18 @@ public class RoundTests
 	}
 
 	[Fact]
+	public void APlayLeftOnAnExaminedOrderGoesWhenTheTurnIsHandedOn()
+	{
+		ToCombat();
+		Human.hand.cardCloseUp.ExamineCard(Human.hand.cards[0]);
+		Assert.True(Shown("Play"));
+
+		Click("Pass");
+
+		Assert.False(Shown("Play"));
+	}
+
+	[Fact]
 	public void AHitThatDoesNotBreachTheShieldsShowsNoHullDamage()
 	{
 		ToCombat();
