@@ -27,7 +27,7 @@ public class GainCrystalsPhase : Phase {
             TransferPlayerCrystalsFromList(player, player.attackBonuses);
             TransferPlayerCrystalsFromList(player, player.defenseBonuses);
 
-            crystalsDiscardedPerPlayer.Add(player, 0);
+            crystalsDiscardedPerPlayer.Add(player, player.hand.cards.Count);
         }
 
         GameState.attacker = null;
@@ -112,8 +112,6 @@ public class GainCrystalsPhase : Phase {
         if (discardingPlayer.hand.cards.Count == 0 && !(discardingPlayer is AIPlayer)) {
             Done(null);
         }
-
-        crystalsDiscardedPerPlayer[discardingPlayer]++;
     }
 
     private List<ExtraCrysOnDiscard> _bonuses = new List<ExtraCrysOnDiscard>();
@@ -146,7 +144,7 @@ public class GainCrystalsPhase : Phase {
             var j = i;
             var player = Scene.data.players[j];
 
-            Player.current.Log($"{player.name} discarded {crystalsDiscardedPerPlayer[player]} cards for crystals.", player, () => {
+            Player.current.Log($"{player.name} discarded {crystalsDiscardedPerPlayer[player] - player.hand.cards.Count} cards for crystals.", player, () => {
 
                 Scene.data.mainCamMovement.MoveTo(GetBestZoomForPlayer(player));
             });

@@ -98,18 +98,18 @@ public class LobbyList : MonoBehaviour, ILobbyCallbacks, IMatchmakingCallbacks
 			// Check if online game is in progress.
 			if (curParticipants == maxParticipants) inProgressTotal++;
 
-			if (inProgressCount) inProgressCount.text = inProgressTotal.ToString();
-
-			if (gameCount) gameCount.text = games.Count.ToString();
-
-			if (playerCount) playerCount.text = PhotonNetwork.CountOfPlayersInRooms.ToString();
-
 			if (foundLobbies > _runningGameTotal)
 			{
 				if (ping) ping.Play();
 				_runningGameTotal = foundLobbies;
 			}
 		}
+
+		if (inProgressCount) inProgressCount.text = inProgressTotal.ToString();
+
+		if (gameCount) gameCount.text = games.Count.ToString();
+
+		if (playerCount) playerCount.text = PhotonNetwork.CountOfPlayersInRooms.ToString();
 	} 
 
 	public void OnLobbyStatisticsUpdate(List<TypedLobbyInfo> lobbyInfo)
@@ -148,7 +148,7 @@ public class LobbyList : MonoBehaviour, ILobbyCallbacks, IMatchmakingCallbacks
 		customProps.Add("gType", gameTypeDropdown.value);
 
 		PhotonNetwork.CreateRoom(PhotonNetwork.NickName,
-			new RoomOptions {IsVisible = true, IsOpen = true, MaxPlayers = 99, CustomRoomProperties = customProps, CustomRoomPropertiesForLobby = filterProps});
+			new RoomOptions {IsVisible = true, IsOpen = true, MaxPlayers = (byte) PlayerPrefs.GetInt("maxParticipants", 2), CustomRoomProperties = customProps, CustomRoomPropertiesForLobby = filterProps});
 		print("Created room");
 	}
 

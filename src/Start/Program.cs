@@ -59,7 +59,7 @@ public static partial class Program
 		config.AddComponent<ModuleConfiguration>();
 		DebugLogIn logIn = config.AddComponent<DebugLogIn>();
 		logIn.backend = config.AddComponent<LoginToBackend>();
-		logIn.username = "Captain";
+		logIn.username = System.Environment.GetEnvironmentVariable("PLAYER_NAME") ?? "Captain";
 		logIn.password = "captain";
 
 		// The menu opens once signed in (DebugLogIn names the player as it signs in).

@@ -375,7 +375,7 @@ namespace Photon.Pun
 		}
 
 		// In the frame loop: applies what the stand-in server sent, pausing while a scene loads, as PUN
-		// holds its messages during a level load.
+		// holds its messages during a level load until the scene's Starts have run.
 		internal static void Dispatch()
 		{
 			JsonObject message;

@@ -31,6 +31,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			SceneManager.ProcessPending();
+			RunStarts();
 			Photon.Pun.PhotonNetwork.Dispatch();
 			RunStarts();
 			Lifecycle.CallAll("Update");

@@ -137,13 +137,14 @@ static class GameBoot
 	}
 
 	// The game or the Photon stand-in server (PhotonServer.dll) as a process of its own.
-	public static System.Diagnostics.Process Start(string program, string argument, string server)
+	public static System.Diagnostics.Process Start(string program, string argument, string server, string name = null)
 	{
 		System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
 		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, program));
 		start.ArgumentList.Add(argument);
 		start.Environment["WEB_ROOT_MAP"] = "https://www.bundle-host.example/game/=" + RepoRoot() + "/";
 		if (server != null) start.Environment["PHOTON_SERVER"] = server;
+		if (name != null) start.Environment["PLAYER_NAME"] = name;
 		System.Diagnostics.Process process = System.Diagnostics.Process.Start(start);
 		process.BeginErrorReadLine();
 		return process;

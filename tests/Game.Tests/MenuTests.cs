@@ -35,12 +35,14 @@ public class MenuTests
 		return host;
 	}
 
+	static List<TcpClient> hosts;
+
 	// The menu on the stand-in server, with other hosts' games there: one open to join, one with a
 	// password, one full and one disconnected.
 	static void Online(Action test)
 	{
 		string address;
-		List<TcpClient> hosts = new List<TcpClient>();
+		hosts = new List<TcpClient>();
 		using (Process server = StartServer(out address)) {
 			try {
 				hosts.Add(OtherHost(address, "Skyport", @"""maxP"": ""3"", ""curP"": ""1"", ""gType"": 1"));
@@ -57,6 +59,14 @@ public class MenuTests
 				server.Kill(true);
 			}
 		}
+	}
+
+	// Another player's connection joining the room of that name: the server's answer.
+	static string Join(TcpClient player, string room)
+	{
+		player.Connect("localhost", int.Parse(Environment.GetEnvironmentVariable("PHOTON_SERVER").Split(':')[1]));
+		new StreamWriter(player.GetStream()) { AutoFlush = true }.WriteLine(@"{""op"": ""join"", ""room"": """ + room + @"""}");
+		return new StreamReader(player.GetStream()).ReadLine();
 	}
 
 	static void ToLobby()
@@ -152,6 +162,35 @@ public class MenuTests
 			PhotonNetwork.ConnectUsingSettings();
 			Click("Host");
 			InGame("1 out of 2 have joined");
+		});
+	}
+
+	[Fact]
+	public void TheLobbyCountsGoBackToZeroWhenItsLastGameLeaves()
+	{
+		Online(() =>
+		{
+			ToLobby();
+			hosts.ForEach(h => h.Close());
+			Until(() => Run("screen").Contains("Lobby Canvas/Game Count: 0"));
+			Assert.Contains("Lobby Canvas/In Progress: 0", Run("screen"));
+			Assert.Contains("Lobby Canvas/Players: 0", Run("screen"));
+		});
+	}
+
+	[Fact]
+	public void ALobbyGameTurnsAwayPlayersPastTheChosenNumber()
+	{
+		Online(() =>
+		{
+			ToLobby();
+			Run("type Game Name Mine");
+			Click("Host");
+			InGame("1 out of 2 have joined");
+			using (TcpClient second = new TcpClient(), third = new TcpClient()) {
+				Assert.Contains(@"""joined""", Join(second, PhotonNetwork.CurrentRoom.Name));
+				Assert.Contains("That room is full.", Join(third, PhotonNetwork.CurrentRoom.Name));
+			}
 		});
 	}
 }
