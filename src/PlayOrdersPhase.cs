@@ -58,8 +58,10 @@ public class PlayOrdersPhase : Phase {
             Scene.data.phaseOptionsDisplay.Dismiss(passOption);
             Player.current.hand.cardCloseUp.examineEvent.RemoveListener(ExaminedCard);
             Player.current.hand.cardCloseUp.dismissEvent.RemoveListener(DismissedCard);
-            foreach (CardDisplay card in new List<CardDisplay>(_activePlayOptions.Keys))
+            foreach (CardDisplay card in new List<CardDisplay>(_activePlayOptions.Keys)) {
+                card.optionsDisplay.DismissAll();
                 DismissedCard(null, card);
+            }
         }
     }
 
@@ -151,7 +153,9 @@ public class PlayOrdersPhase : Phase {
         Player.current.hand.cardCloseUp.examineEvent.RemoveListener(ExaminedCard);
         Scene.data.phaseOptionsDisplay.Dismiss(passOption);
         DestroyImmediate(passOption);
-        foreach (CardDisplay card in new List<CardDisplay>(_activePlayOptions.Keys))
+        foreach (CardDisplay card in new List<CardDisplay>(_activePlayOptions.Keys)) {
+            card.optionsDisplay.DismissAll();
             DismissedCard(null, card);
+        }
     }
 }

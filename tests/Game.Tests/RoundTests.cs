@@ -34,15 +34,15 @@ public class RoundTests
 	}
 
 	[Fact]
-	public void APlayLeftOnAnExaminedOrderGoesWhenTheTurnIsHandedOn()
+	public void APlayOrDiscardLeftOnAnExaminedOrderGoesWhenTheTurnIsHandedOn()
 	{
 		ToCombat();
-		Human.hand.cardCloseUp.ExamineCard(Human.hand.cards[0]);
-		Assert.True(Shown("Play"));
+		Human.hand.cardCloseUp.ExamineCard(Upgraded(Human, 0, "Prize Crew Upgrade"));
+		Assert.True(Shown("Play") && Shown("Discard for bonus"));
 
 		Click("Pass");
 
-		Assert.False(Shown("Play"));
+		Assert.False(Shown("Play") || Shown("Discard for bonus"));
 	}
 
 	[Fact]
