@@ -23,15 +23,20 @@ public class MenuTests
 		Assert.True(condition());
 	}
 
+	// A message from a connection of the test's own to the server, and the server's answer.
+	static string Ask(TcpClient client, string message)
+	{
+		new StreamWriter(client.GetStream()) { AutoFlush = true }.WriteLine(message);
+		return new StreamReader(client.GetStream()).ReadLine();
+	}
+
 	// A lobby game of another host, with the properties LobbyList.HostGame gives it.
 	static TcpClient OtherHost(string address, string name, string properties)
 	{
 		TcpClient host = new TcpClient("localhost", int.Parse(address.Split(':')[1]));
-		StreamWriter writer = new StreamWriter(host.GetStream()) { AutoFlush = true };
-		writer.WriteLine(@"{""op"": ""create"", ""room"": """ + name + @""", ""maxPlayers"": 99, ""open"": true, ""visible"": true, " +
+		Assert.Contains(@"""joined""", Ask(host, @"{""op"": ""create"", ""room"": """ + name + @""", ""maxPlayers"": 99, ""open"": true, ""visible"": true, " +
 			@"""properties"": {""name"": """ + name + @""", ""curScn"": ""Game"", " + properties + @"}, " +
-			@"""lobbyKeys"": [""name"", ""pwd"", ""maxP"", ""curP"", ""forbidS"", ""disconnected"", ""gType""]}");
-		Assert.Contains(@"""joined""", new StreamReader(host.GetStream()).ReadLine());
+			@"""lobbyKeys"": [""name"", ""pwd"", ""maxP"", ""curP"", ""forbidS"", ""disconnected"", ""gType""]}"));
 		return host;
 	}
 
@@ -65,8 +70,7 @@ public class MenuTests
 	static string Join(TcpClient player, string room)
 	{
 		player.Connect("localhost", int.Parse(Environment.GetEnvironmentVariable("PHOTON_SERVER").Split(':')[1]));
-		new StreamWriter(player.GetStream()) { AutoFlush = true }.WriteLine(@"{""op"": ""join"", ""room"": """ + room + @"""}");
-		return new StreamReader(player.GetStream()).ReadLine();
+		return Ask(player, @"{""op"": ""join"", ""room"": """ + room + @"""}");
 	}
 
 	static void ToLobby()
