@@ -111,6 +111,7 @@ public class DiscardForBonus : ConditionalOption
 	{
 		Player.current.hand.cardCloseUp.examineEvent.RemoveListener(CardExamined);
 		Player.current.hand.cardCloseUp.dismissEvent.RemoveListener(CardDismissed);
+		foreach (CardDisplay card in Player.current.hand.cardCloseUp.examiningCards) { CardDismissed(null, card); }
 	}
 
 	private void PhaseEnded(Phase phase)
@@ -125,8 +126,7 @@ public class DiscardForBonus : ConditionalOption
 			Scene.data.gameState.startedTurnEvent.RemoveListener(TurnStarted);
 			Scene.data.gameState.endedTurnEvent.RemoveListener(TurnEnded);
 
-			Player.current.hand.cardCloseUp.examineEvent.RemoveListener(CardExamined);
-			Player.current.hand.cardCloseUp.dismissEvent.RemoveListener(CardDismissed);
+			TurnEnded(Scene.data.gameState.turnOwner);
 		}
 	}
 

@@ -36,7 +36,7 @@ public class DiscardForDrawEffectPhase : Phase {
         Scene.data.cardEffects.photonView.RPC("DiscardToDrawCards", RpcTarget.All, cardIDs.ToArray());
     }
 
-    public override void EndTurn() {
+    public override void EndPhase() {
         if (GameState.turnOwner == Player.current) {
             Player.current.hand.cardCloseUp.maxToExamine = origCloseUpSize;
         }

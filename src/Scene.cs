@@ -140,7 +140,7 @@ public class Scene : MonoBehaviourPun
         /* If the local player is the master client (meaning they were the first in the room
 		 * and are now the host), spawn in the AI players as well. */
         if (PhotonNetwork.IsMasterClient) {
-			int botPlayers = PlayerPrefs.GetInt("botPlayers", 0);
+			int botPlayers = PlayerPrefs.GetInt("tutorial", 0) == 1 ? 1 : PlayerPrefs.GetInt("botPlayers", 0);
 
 			for (int i = 0; i < botPlayers; i++) {	
 				PhotonNetwork.Instantiate("AIPlayer", Vector3.zero, rotation, 0);

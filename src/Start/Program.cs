@@ -81,8 +81,6 @@ public static partial class Program
 		LoadLevel loader = canvas.gameObject.AddComponent<LoadLevel>();
 		SetPrefInt tutorialPref = canvas.gameObject.AddComponent<SetPrefInt>();
 		tutorialPref.prefName = "tutorial";
-		SetPrefInt botsPref = canvas.gameObject.AddComponent<SetPrefInt>();
-		botsPref.prefName = "botPlayers";
 
 		// Signed in: the Lobby opens.
 		SetPrefInt onlinePref = canvas.gameObject.AddComponent<SetPrefInt>();
@@ -120,14 +118,8 @@ public static partial class Program
 		Listen(play.onClick, network, "Disconnect");
 		play.onClick.AddListener(() => { tutorialPref.SetPref(0); loader.Load(gameScene); });
 
-		// The tutorial is played against one AI.
 		Listen(tutorial.onClick, network, "Disconnect");
-		tutorial.onClick.AddListener(() =>
-		{
-			tutorialPref.SetPref(1);
-			botsPref.SetPref(1);
-			loader.Load(gameScene);
-		});
+		tutorial.onClick.AddListener(() => { tutorialPref.SetPref(1); loader.Load(gameScene); });
 
 		// Going online leaves the tutorial, as Play does.
 		Button host = Button("Host", online, "Host");

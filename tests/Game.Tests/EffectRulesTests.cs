@@ -223,6 +223,35 @@ public class EffectRulesTests
 	}
 
 	[Fact]
+	public void AfterFreshRecruitsEachExaminedOrderReplacesTheOneBefore()
+	{
+		ToCombat();
+		Play(Upgraded(Human, Bottom, "Fresh Recruits Upgrade"));
+		Human.hand.cardCloseUp.ExamineCard(Human.hand.cards[0]);
+		Click("Discard / draw 1 cards");
+		Assert.True(Runner.RunUntil(() => State.currentPhase is PlayOrdersPhase, 5f));
+
+		Human.hand.cardCloseUp.ExamineCard(Human.hand.cards[0]);
+		Human.hand.cardCloseUp.ExamineCard(Human.hand.cards[1]);
+
+		Assert.Equal(new[] { Human.hand.cards[1] }, Human.hand.cardCloseUp.examiningCards);
+	}
+
+	[Fact]
+	public void AFlagshipDiscardOptionLeftOnALockedOrderGoesWithItsTurn()
+	{
+		ToCombat(seed: 2);
+		OrderDisplay card = (OrderDisplay)Human.hand.cards[0];
+		card.locked = true; // as EffectsCoordinator.ReturnCard leaves it
+		Human.hand.cardCloseUp.ExamineCard(card);
+		Assert.Contains("Discard for 1 firepower", Screen());
+
+		Click("Pass");
+
+		Assert.DoesNotContain("Discard for 1 firepower", Screen());
+	}
+
+	[Fact]
 	public void ResultsUnlockTheOrdersReturnedToEveryHand()
 	{
 		ToCombat();

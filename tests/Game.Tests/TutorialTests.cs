@@ -126,6 +126,22 @@ public class TutorialTests
 	}
 
 	[Fact]
+	public void TheTutorialIsPlayedAgainstOneAIAndLeavesTheBotsSetting()
+	{
+		ToMenu();
+		Click("More Bots");
+		Click("More Bots");
+		Click("Tutorial");
+		Assert.True(Runner.RunUntil(() => Scene.data && Tut && Tut.currentStep > 0, 10f));
+		Assert.Single(Scene.data.players, p => p is AIPlayer);
+
+		Run("key Escape");
+		Click("Return to Menu");
+		Assert.True(Runner.RunUntil(() => SceneManager.activeSceneIndex == Persistent.menuScene, 5f));
+		Assert.Equal(2, PlayerPrefs.GetInt("botPlayers"));
+	}
+
+	[Fact]
 	public void DiscardForCrystalsIsRefusedWhileLockedAndOfferedOnceUnlocked()
 	{
 		StartTutorial();
