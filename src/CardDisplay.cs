@@ -218,6 +218,9 @@ public class CardDisplay : Photon.Pun.MonoBehaviourPun, Photon.Pun.IPunInstantia
             yield return null;
         while (Persistent.data.content == null)
             yield return null;
+        // Flagships add their bonuses by the scene's bonus list, which loads after the content.
+        while (Scene.data.bonusList == null)
+            yield return null;
 
         if (ownerViewId != -1)
         {

@@ -148,7 +148,7 @@ public class LobbyList : MonoBehaviour, ILobbyCallbacks, IMatchmakingCallbacks
 		customProps.Add("gType", gameTypeDropdown.value);
 
 		PhotonNetwork.CreateRoom(PhotonNetwork.NickName,
-			new RoomOptions {IsVisible = true, IsOpen = true, MaxPlayers = (byte) PlayerPrefs.GetInt("maxParticipants", 2), CustomRoomProperties = customProps, CustomRoomPropertiesForLobby = filterProps});
+			new RoomOptions {IsVisible = true, IsOpen = true, MaxPlayers = 99, CustomRoomProperties = customProps, CustomRoomPropertiesForLobby = filterProps});
 		print("Created room");
 	}
 

@@ -127,7 +127,7 @@ public class Matchmaker : MonoBehaviour, IMatchmakingCallbacks
 
     public void OnJoinRandomFailed(short returnCode, string message)
     {
-        return;
+        OnJoinRoomFailed(returnCode, message);
     }
 
     public void OnJoinRoomFailed(short returnCode, string message)

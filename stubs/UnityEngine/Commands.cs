@@ -20,13 +20,23 @@ namespace UnityEngine
 		public static void Run(TextReader input, TextWriter output)
 		{
 			string line;
-			while ((line = input.ReadLine()) != null)
+			while ((line = Next(input)) != null)
 			{
 				bool go = Execute(line, output);
 				output.Flush();
 				if (!go)
 					break;
 			}
+		}
+
+		// On real time the frames go on while the next line is awaited, as Unity's do while the player
+		// thinks, so that what the other games send is taken in as it comes.
+		static string Next(TextReader input)
+		{
+			System.Threading.Tasks.Task<string> next = System.Threading.Tasks.Task.Run(input.ReadLine);
+			while (Runner.realTime && !next.IsCompleted)
+				Runner.Frame();
+			return next.Result;
 		}
 
 		// Returns false on quit.

@@ -24,7 +24,7 @@ namespace UnityEngine
 		internal static int deferDepth;
 		internal static readonly List<GameObject> deferred = new List<GameObject>();
 		internal static int frameCount;
-		static readonly bool realTime = !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PHOTON_SERVER"));
+		internal static readonly bool realTime = !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PHOTON_SERVER"));
 		static readonly Stopwatch clock = Stopwatch.StartNew();
 		static double frameDue;
 

@@ -136,12 +136,13 @@ static class GameBoot
 		return bonuses.Count(b => b.name == name);
 	}
 
-	// The game or the Photon stand-in server (PhotonServer.dll) as a process of its own.
+	// The game or the Photon stand-in server (PhotonServer.dll) as a process of its own; a game with no
+	// argument reads its commands from standard input.
 	public static System.Diagnostics.Process Start(string program, string argument, string server, string name = null)
 	{
-		System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
+		System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
 		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, program));
-		start.ArgumentList.Add(argument);
+		if (argument != null) start.ArgumentList.Add(argument);
 		start.Environment["WEB_ROOT_MAP"] = "https://www.bundle-host.example/game/=" + RepoRoot() + "/";
 		if (server != null) start.Environment["PHOTON_SERVER"] = server;
 		if (name != null) start.Environment["PLAYER_NAME"] = name;

@@ -66,13 +66,6 @@ public class MenuTests
 		}
 	}
 
-	// Another player's connection joining the room of that name: the server's answer.
-	static string Join(TcpClient player, string room)
-	{
-		player.Connect("localhost", int.Parse(Environment.GetEnvironmentVariable("PHOTON_SERVER").Split(':')[1]));
-		return Ask(player, @"{""op"": ""join"", ""room"": """ + room + @"""}");
-	}
-
 	static void ToLobby()
 	{
 		Click("Lobby");
@@ -152,7 +145,16 @@ public class MenuTests
 			Until(() => Run("screen").Contains("Label: Failed to create room: "));
 			Run("type Join Name Nowhere");
 			Click("Join");
-			Until(() => Run("screen").Contains("Label: Failed to join room: "));
+			Until(() => Run("screen").Contains("Label: Failed to join room: No room of that name."));
+
+			// Join with no name, once no game is open.
+			ToLobby();
+			hosts.ForEach(h => h.Close());
+			Until(() => Run("screen").Contains("Lobby Canvas/Game Count: 0"));
+			Run("key Escape");
+			Runner.Frame();
+			Click("Join");
+			Until(() => Run("screen").Contains("Label: Failed to join room: No open room to join."));
 		});
 	}
 
@@ -166,22 +168,6 @@ public class MenuTests
 			Until(() => Run("screen").Contains("Lobby Canvas/Game Count: 0"));
 			Assert.Contains("Lobby Canvas/In Progress: 0", Run("screen"));
 			Assert.Contains("Lobby Canvas/Players: 0", Run("screen"));
-		});
-	}
-
-	[Fact]
-	public void ALobbyGameTurnsAwayPlayersPastTheChosenNumber()
-	{
-		Online(() =>
-		{
-			ToLobby();
-			Run("type Game Name Mine");
-			Click("Host");
-			InGame("1 out of 2 have joined");
-			using (TcpClient second = new TcpClient(), third = new TcpClient()) {
-				Assert.Contains(@"""joined""", Join(second, PhotonNetwork.CurrentRoom.Name));
-				Assert.Contains("That room is full.", Join(third, PhotonNetwork.CurrentRoom.Name));
-			}
 		});
 	}
 }

@@ -27,6 +27,44 @@ public class OnlineTests
 		}
 	}
 
+	// Commands typed to a game: their output, read up to the answer to a "wait 0" typed after them.
+	static string Type(Process game, string commands)
+	{
+		game.StandardInput.WriteLine(commands + "\nwait 0");
+		System.Text.StringBuilder output = new System.Text.StringBuilder();
+		for (string line; (line = game.StandardOutput.ReadLine()) != "waited 0 s";)
+			output.AppendLine(line);
+		return output.ToString();
+	}
+
+	[Fact]
+	public void StartGameClickedAsSoonAsItShowsGivesBothPlayersTheirCounters()
+	{
+		string address;
+		using (Process server = GameBoot.StartServer(out address))
+		using (Process host = GameBoot.Start("Game.dll", null, address, "Carol"))
+		using (Process joiner = GameBoot.Start("Game.dll", null, address)) {
+			try {
+				System.Text.StringBuilder log = new System.Text.StringBuilder();
+				host.ErrorDataReceived += (sender, line) => log.AppendLine(line.Data);
+				// Each game is typed to in turn, so that the host sets itself up while the joiner waits for
+				// its next line, and the joiner while the host does.
+				Type(host, "click Host\nwait 2");
+				Type(joiner, "click Join\nwait 2");
+				Type(host, "wait 0.2\nclick Start Game\nwait 0.5");
+				Type(joiner, "wait 1");
+				string screen = Type(host, "wait 2\nscreen");
+
+				Assert.DoesNotContain("Exception", log.ToString());
+				Assert.Equal(2, Regex.Matches(screen, "Hull: 10").Count);
+			} finally {
+				host.Kill();
+				joiner.Kill();
+				server.Kill(true);
+			}
+		}
+	}
+
 	[Fact]
 	public async Task HostAndJoinerReachSetUpTogether()
 	{
