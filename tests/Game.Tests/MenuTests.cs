@@ -54,6 +54,7 @@ public class MenuTests
 				hosts.Add(OtherHost(address, "Secret", @"""maxP"": ""2"", ""curP"": ""1"", ""pwd"": ""hush"""));
 				hosts.Add(OtherHost(address, "Packed", @"""maxP"": ""2"", ""curP"": ""2"""));
 				hosts.Add(OtherHost(address, "Broken", @"""maxP"": ""4"", ""curP"": ""1"", ""disconnected"": ""yes"""));
+				Runner.Reset(); // first, so that the runner keeps simulated time: it reads PHOTON_SERVER once
 				Environment.SetEnvironmentVariable("PHOTON_SERVER", address);
 				ToMenu();
 				test();
