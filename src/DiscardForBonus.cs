@@ -111,7 +111,10 @@ public class DiscardForBonus : ConditionalOption
 	{
 		Player.current.hand.cardCloseUp.examineEvent.RemoveListener(CardExamined);
 		Player.current.hand.cardCloseUp.dismissEvent.RemoveListener(CardDismissed);
-		foreach (CardDisplay card in Player.current.hand.cardCloseUp.examiningCards) { CardDismissed(null, card); }
+		foreach (CardDisplay card in Player.current.hand.cardCloseUp.examiningCards)
+		{
+			CardDismissed(null, card);
+		}
 	}
 
 	private void PhaseEnded(Phase phase)

@@ -58,10 +58,7 @@ public class PlayOrdersPhase : Phase {
             Scene.data.phaseOptionsDisplay.Dismiss(passOption);
             Player.current.hand.cardCloseUp.examineEvent.RemoveListener(ExaminedCard);
             Player.current.hand.cardCloseUp.dismissEvent.RemoveListener(DismissedCard);
-            foreach (CardDisplay card in new List<CardDisplay>(_activePlayOptions.Keys)) {
-                card.optionsDisplay.DismissAll();
-                DismissedCard(null, card);
-            }
+            DismissPlayOptions();
         }
     }
 
@@ -100,6 +97,14 @@ public class PlayOrdersPhase : Phase {
             card.optionsDisplay.Dismiss(_activePlayOptions[card]);
             DestroyImmediate(_activePlayOptions[card]);
             _activePlayOptions.Remove(card);
+        }
+    }
+
+    // Examined orders lose every option they were shown for this turn, Play among them.
+    private void DismissPlayOptions() {
+        foreach (CardDisplay card in new List<CardDisplay>(_activePlayOptions.Keys)) {
+            card.optionsDisplay.DismissAll();
+            DismissedCard(null, card);
         }
     }
 
@@ -153,9 +158,6 @@ public class PlayOrdersPhase : Phase {
         Player.current.hand.cardCloseUp.examineEvent.RemoveListener(ExaminedCard);
         Scene.data.phaseOptionsDisplay.Dismiss(passOption);
         DestroyImmediate(passOption);
-        foreach (CardDisplay card in new List<CardDisplay>(_activePlayOptions.Keys)) {
-            card.optionsDisplay.DismissAll();
-            DismissedCard(null, card);
-        }
+        DismissPlayOptions();
     }
 }
