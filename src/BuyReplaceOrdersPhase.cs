@@ -92,6 +92,8 @@ public class BuyReplaceOrdersPhase : Phase {
     }
 
     public override void EndPhase() {
+        Scene.data.mainCamMovement.onFinished = null;
+        Player.current.airship.marketElevator.onFinishedMoving = null;
         Scene.data.phaseOptionsDisplay.Dismiss(finishOption);
         Scene.data.market.HideMarketOptions();
         DestroyImmediate(finishOption, true);

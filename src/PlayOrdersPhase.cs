@@ -102,7 +102,7 @@ public class PlayOrdersPhase : Phase {
 
     // Examined orders lose every option they were shown for this turn, Play among them.
     private void DismissPlayOptions() {
-        foreach (CardDisplay card in new List<CardDisplay>(_activePlayOptions.Keys)) {
+        foreach (CardDisplay card in new List<CardDisplay>(Player.current.hand.cardCloseUp.examiningCards)) {
             card.optionsDisplay.DismissAll();
             DismissedCard(null, card);
         }

@@ -241,14 +241,15 @@ public class EffectRulesTests
 	public void AFlagshipDiscardOptionLeftOnALockedOrderGoesWithItsTurn()
 	{
 		ToCombat(seed: 2);
-		OrderDisplay card = (OrderDisplay)Human.hand.cards[0];
+		OrderDisplay card = Upgraded(Human, Top, "Prize Crew Upgrade");
 		card.locked = true; // as EffectsCoordinator.ReturnCard leaves it
 		Human.hand.cardCloseUp.ExamineCard(card);
 		Assert.Contains("Discard for 1 firepower", Screen());
+		Assert.Contains("Discard for bonus", Screen());
 
 		Click("Pass");
 
-		Assert.DoesNotContain("Discard for 1 firepower", Screen());
+		Assert.DoesNotContain("Discard for", Screen());
 	}
 
 	[Fact]

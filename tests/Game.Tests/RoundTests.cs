@@ -148,6 +148,23 @@ public class RoundTests
 	}
 
 	[Fact]
+	public void APurchaseChosenAsThePurchaseTurnStartsShowsCancelAloneUntilTheUpgradeIsDone()
+	{
+		OrderDisplay bought;
+		OrderDisplay played = ToPurchaseTurn(out bought);
+		Human.hand.cardCloseUp.ExamineCard(bought);
+		Click("Purchase order");
+		Human.AddSharedBonus(Scene.data.bonusList.crystalsBonus.Index, Market.replaceRowCost);
+		Assert.False(Runner.RunUntil(() => Shown("Finish") || Shown("Replace row 1"), 5f));
+
+		Human.hand.cardCloseUp.ExamineCard(played);
+		Click(Regex.Match(Screen(), "Upgrade for \\d+ crystals").Value);
+		Assert.True(Runner.RunUntil(() => Shown("Finish") && Shown("Replace row 1"), 10f));
+		Click("Finish");
+		Assert.True(Runner.RunUntil(() => State.currentPhase is BidPhase, 10f));
+	}
+
+	[Fact]
 	public void FinishHidesTheMarketOptionsAndNoRowIsReplacedAfterIt()
 	{
 		ToPurchaseTurn(out _);
