@@ -1,7 +1,7 @@
 /*
  * Loading indicator. The animator's "Toggle" flag says whether it is showing; once a caller has
- * turned it on, the label (on a child object) is only shown while it is. A label whose animator was
- * never turned on (Matchmaker's messages) stays shown.
+ * set it (the animator calls Toggled), the label (on a child object) is only shown while it is on.
+ * A label whose animator was never set (Matchmaker's messages) stays shown.
  */
 using UnityEngine;
 using TMPro;
@@ -13,9 +13,13 @@ public class Builder : MonoBehaviour
 
 	private bool _toggled;
 
+	public void Toggled()
+	{
+		_toggled = true;
+	}
+
 	private void LateUpdate()
 	{
-		_toggled |= animator.GetBool("Toggle");
 		bool showing = !_toggled || animator.GetBool("Toggle");
 		if (label.gameObject != gameObject && label.gameObject.activeSelf != showing)
 			label.gameObject.SetActive(showing);

@@ -244,8 +244,8 @@ public class CardDisplay : Photon.Pun.MonoBehaviourPun, Photon.Pun.IPunInstantia
         OnLoadCard();
 
         // Owned cards wear their owner's flagship back, so they wait until the player's flagship
-        // is set. Scene cards use the market back instead.
-        if (!photonView.IsSceneView)
+        // is set. Scene cards and cards with no owner use the market back instead.
+        if (owner != null)
         {
             while (owner.flagship == null)
                 yield return null;

@@ -115,7 +115,6 @@ public class DiscardMarketCard : ConditionalOption
                 if (discount)
                 {
                     _discounts.Add(discount);
-                    break;
                 }
             }
         }

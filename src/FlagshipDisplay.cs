@@ -68,8 +68,8 @@ public class FlagshipDisplay : BlankDisplay
             {
                 print("No advisor on " + name);
             }
-
-            options.AddRange(flagshipCard.advisor.options.CreateInstances());
+            else
+                options.AddRange(flagshipCard.advisor.options.CreateInstances());
 
             foreach (ConditionalOption option in options)
                 option.InitializeInstance();

@@ -18,7 +18,7 @@ public class GainReputationPhase : Phase {
 
         // Add reputation to everyone
         foreach (Player player in Scene.data.players) {
-            player.AddSharedBonus(Scene.data.bonusList.reputationBonus.Index, 1);
+            player.AddSharedBonus(Scene.data.bonusList.reputationBonus.Index, repToGain);
         }
 
         Player.current.StartCoroutine(WaitAndThen(waitAfterChangingReputation, ChangeLabel));

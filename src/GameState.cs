@@ -52,8 +52,8 @@ public class GameState : MonoBehaviourPun {
 		while (phaseList == null)
 			yield return null;
 
-		SwitchTurnByIndexBase(Scene.data.players.IndexOf(Player.current));
-		SwitchPhaseByIndexBase(startingPhaseIndex, Scene.data.players.IndexOf(Player.current));
+		SwitchTurnByIndexBase(Player.current.photonView.ViewID);
+		SwitchPhaseByIndexBase(startingPhaseIndex, Player.current.photonView.ViewID);
 	}
 
 	public void SwitchPhase(Phase phase, Player player) {

@@ -31,7 +31,7 @@ public class IncrementSetting : MonoBehaviour
         int check = max;
         if (includeOtherSettingInMinMax)
             check -= includeOtherSettingInMinMax.settingVal;
-        if (check != -1 && settingVal > check)
+        if (max != -1 && settingVal > check)
             settingVal = check;
 
         if (min != -1 && settingVal < min)

@@ -10,6 +10,7 @@ public class LobbyList : MonoBehaviour, ILobbyCallbacks, IMatchmakingCallbacks
 	public RectTransform rectTransform;
 	public LobbyListItem lobbyItemPrefab;
 	private List<LobbyListItem> _lobbyItems = new List<LobbyListItem>();
+	private Dictionary<string, RoomInfo> _cachedRooms = new Dictionary<string, RoomInfo>();
 
 	public TextMeshProUGUI playerCount;
 	public TextMeshProUGUI gameCount;
@@ -54,10 +55,17 @@ public class LobbyList : MonoBehaviour, ILobbyCallbacks, IMatchmakingCallbacks
 
 		_lobbyItems = new List<LobbyListItem>();
 
+		// Photon lists only the rooms that changed since the last update.
+		foreach (RoomInfo game in games)
+		{
+			if (game.RemovedFromList) _cachedRooms.Remove(game.Name);
+			else _cachedRooms[game.Name] = game;
+		}
+
 		int foundLobbies = 0;
 		int inProgressTotal = 0;
 
-		foreach (RoomInfo game in games)
+		foreach (RoomInfo game in _cachedRooms.Values)
 		{
 			int maxParticipants = 2;
 			int.TryParse((string) game.CustomProperties["maxP"], out maxParticipants);
@@ -71,7 +79,7 @@ public class LobbyList : MonoBehaviour, ILobbyCallbacks, IMatchmakingCallbacks
 			int maxParticipantsFilter = _spectating ? 10 : maxParticipants;
 			int minParticipantsFilter = (_spectating) ? 1 : 0;
 
-			if (String.IsNullOrEmpty((string) game.CustomProperties["pwd"]) && curParticipants < maxParticipantsFilter &&
+			if (String.IsNullOrEmpty((string) game.CustomProperties["hasPwd"]) && curParticipants < maxParticipantsFilter &&
 			    curParticipants > minParticipantsFilter &&
 			    (string) game.CustomProperties["disconnected"] == null) // Do not show disconnected lobbies
 			{
@@ -107,7 +115,7 @@ public class LobbyList : MonoBehaviour, ILobbyCallbacks, IMatchmakingCallbacks
 
 		if (inProgressCount) inProgressCount.text = inProgressTotal.ToString();
 
-		if (gameCount) gameCount.text = games.Count.ToString();
+		if (gameCount) gameCount.text = _cachedRooms.Count.ToString();
 
 		if (playerCount) playerCount.text = PhotonNetwork.CountOfPlayersInRooms.ToString();
 	} 
@@ -136,13 +144,14 @@ public class LobbyList : MonoBehaviour, ILobbyCallbacks, IMatchmakingCallbacks
 
 		print("Creating room");
 
-		string[] filterProps = new string[] {"name", "pwd", "maxP", "curP", "forbidS", "disconnected", "gType"};
+		string[] filterProps = new string[] {"name", "hasPwd", "maxP", "curP", "forbidS", "disconnected", "gType"};
 
 		ExitGames.Client.Photon.Hashtable customProps =
 			new ExitGames.Client.Photon.Hashtable();
 
 		customProps.Add("name", publicGameNameInput.text.Trim()); // Public lobby name.
 		customProps.Add("pwd", passwordInput.text.Trim());
+		customProps.Add("hasPwd", passwordInput.text.Trim() == "" ? "" : "yes");
 		customProps.Add("maxP", PlayerPrefs.GetInt("maxParticipants", 2).ToString());
 		customProps.Add("curP", "0");
 		customProps.Add("gType", gameTypeDropdown.value);

@@ -104,16 +104,23 @@ public class Persistent : MonoBehaviour
 				mBundle = DownloadHandlerAssetBundle.GetContent(manifestRequest);
 			}
 
-			AssetBundleManifest manifest = mBundle.LoadAsset<AssetBundleManifest>("assetbundlemanifest");
-			Hash128 hashOfBundle = manifest.GetAssetBundleHash(bundleName);
-			manifestRequest = UnityWebRequestAssetBundle.GetAssetBundle(bundlePath, hashOfBundle, 0);
-			using (manifestRequest)
+			if (mBundle == null)
 			{
-				yield return manifestRequest.SendWebRequest();
-				Debug.Log("Downloaded bundle with a status of " + manifestRequest.error);
-				content = DownloadHandlerAssetBundle.GetContent(manifestRequest);
+				Debug.LogError("Could not download the bundle manifest from " + manifestPath);
 			}
-			mBundle.Unload(false);
+			else
+			{
+				AssetBundleManifest manifest = mBundle.LoadAsset<AssetBundleManifest>("assetbundlemanifest");
+				Hash128 hashOfBundle = manifest.GetAssetBundleHash(bundleName);
+				manifestRequest = UnityWebRequestAssetBundle.GetAssetBundle(bundlePath, hashOfBundle, 0);
+				using (manifestRequest)
+				{
+					yield return manifestRequest.SendWebRequest();
+					Debug.Log("Downloaded bundle with a status of " + manifestRequest.error);
+					content = DownloadHandlerAssetBundle.GetContent(manifestRequest);
+				}
+				mBundle.Unload(false);
+			}
 		}
 
 		if (progressIndicator)

@@ -156,6 +156,7 @@ public class PlayOrdersPhase : Phase {
 
     public override void EndPhase() {
         Player.current.hand.cardCloseUp.examineEvent.RemoveListener(ExaminedCard);
+        Player.current.hand.cardCloseUp.dismissEvent.RemoveListener(DismissedCard);
         Scene.data.phaseOptionsDisplay.Dismiss(passOption);
         DestroyImmediate(passOption);
         DismissPlayOptions();

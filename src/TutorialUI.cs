@@ -56,9 +56,11 @@ public class TutorialUI : MonoBehaviour
 
             // Reveals a rich-text tag whole so markup never shows half-typed. For "a<b>c", step
             // one lands on '<' and jumps to 4, showing "a<b>"; step two shows all five characters.
+            // A '<' that no '>' closes shows the rest of the text.
             if(textIndex < spokenText.Length && spokenText[textIndex] == '<')
             {
                 textIndex = spokenText.IndexOf('>', textIndex + 1) + 1;
+                if (textIndex == 0) textIndex = spokenText.Length;
             }
 
             speech.text = spokenText.Substring(0, textIndex);

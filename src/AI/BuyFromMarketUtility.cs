@@ -13,7 +13,7 @@ namespace AI {
         foreach(var card in market.cards) {
           if(card != null) {
             var orderCard = card as OrderDisplay;
-            if(orderCard.Cost - GetDiscountForPlayer(player) - orderCard.Discount <= playerCrystals) {
+            if(orderCard.Cost - GetDiscountForPlayer(player) <= playerCrystals) {
               buyableCards.Add(orderCard);
             }
           }

@@ -35,7 +35,7 @@ namespace AI {
         }
 
         var amtOppShields = Analyze.AmountOfBonusesInHand(player, Scene.data.bonusList.shieldBonus);
-        var shieldDiff = enemyFirepower - amtOppShields;
+        var shieldDiff = enemyFirepower - oppShields;
         if(shieldDiff >= 0) {
           Debug.Log("Defensive AI sees that enemy has as much or more firepower (" + enemyFirepower + ") than it has shields (" + oppShields + ")");
           var firepowerCard = CardWithMostOfBonus(Scene.data.bonusList.shieldBonus);

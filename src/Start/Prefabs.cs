@@ -377,6 +377,7 @@ public static partial class Program
 		RectTransform rect = Ui("Progress Indicator");
 		Builder builder = rect.gameObject.AddComponent<Builder>();
 		builder.animator = rect.gameObject.AddComponent<Animator>();
+		builder.animator.AddEvent("Toggle", "Toggled", 0);
 		builder.label = Label("Label", rect, "");
 		return builder;
 	}

@@ -30,6 +30,8 @@ namespace Photon.Pun
 		private static ServerLink link;
 		private static bool inLobby;
 		private static int playersInRooms;
+		// The rooms last listed to this client, as the server sent them: Photon lists only what changed.
+		private static readonly Dictionary<string, string> listedRooms = new Dictionary<string, string>();
 
 		public static ServerSettings PhotonServerSettings { get; } = new ServerSettings();
 		public static bool AutomaticallySyncScene { get; set; }
@@ -410,8 +412,14 @@ namespace Photon.Pun
 					return;
 				case "rooms":
 					playersInRooms = (int)message["playersInRooms"];
-					List<RoomInfo> list = message["rooms"].AsArray()
+					if (!inLobby) listedRooms.Clear();
+					JsonNode[] rooms = message["rooms"].AsArray().ToArray();
+					List<RoomInfo> list = rooms.Where(r => !listedRooms.TryGetValue((string)r["name"], out string listed) || listed != r.ToJsonString())
 						.Select(r => new RoomInfo((string)r["name"], (int)r["maxPlayers"], ServerLink.DecodeTable(r["properties"]))).ToList();
+					foreach (string name in listedRooms.Keys.Where(n => !rooms.Any(r => (string)r["name"] == n)))
+						list.Add(new RoomInfo(name, 0, new Hashtable()) { RemovedFromList = true });
+					listedRooms.Clear();
+					foreach (JsonNode r in rooms) listedRooms[(string)r["name"]] = r.ToJsonString();
 					if (!inLobby) Callback<ILobbyCallbacks>(target => target.OnJoinedLobby());
 					inLobby = true;
 					Callback<ILobbyCallbacks>(target => target.OnRoomListUpdate(list));

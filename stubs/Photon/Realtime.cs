@@ -33,6 +33,7 @@ namespace Photon.Realtime
 		public string Name { get; }
 		public int MaxPlayers { get; }
 		public Hashtable CustomProperties { get; }
+		public bool RemovedFromList { get; internal set; }
 
 		internal RoomInfo(string name, int maxPlayers, Hashtable properties)
 		{

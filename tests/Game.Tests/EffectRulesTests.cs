@@ -102,6 +102,28 @@ public class EffectRulesTests
 	}
 
 	[Fact]
+	public void TheDefensiveAIShieldsItselfOnceTheEnemyFirepowerMeetsItsShields()
+	{
+		ToCombat(seed: 1);
+		Player human = Human, bot = Bot;
+		Assert.Same(bot, State.defender);
+		BonusList bonuses = Scene.data.bonusList;
+		human.AddSharedBonus(bonuses.accuracyBonus.Index, 20); // past any agility the AI holds
+		int shields = bot.GetBonusCount(bonuses.shieldBonus, bot.allDefenseBonuses);
+		int firepower = human.GetBonusCount(bonuses.firepowerBonus, human.allAttackBonuses);
+		human.AddSharedBonus(bonuses.firepowerBonus.Index, Mathf.Max(shields - firepower, 0));
+		bot.AddSharedBonus(bonuses.shieldBonus.Index, Mathf.Max(firepower - shields, 0));
+		while (Analyze.AmountOfBonusesInHand(bot, bonuses.shieldBonus) <= Mathf.Max(shields, firepower))
+			Upgraded(bot, Top, "Armor Plates Upgrade");
+		BotWillChoose("AI Play Defensive");
+
+		Click("Pass");
+
+		Assert.True(Runner.RunUntil(() => bot.defenseDeck.cards.Count > 0 || bot.TurnArguments == "pass", 10f));
+		Assert.NotEmpty(bot.defenseDeck.cards);
+	}
+
+	[Fact]
 	public void TheAIPlaysTheOrderWithTheMostCrystalsForCrystals()
 	{
 		ToCombat();

@@ -36,22 +36,22 @@ public class MenuTests
 		TcpClient host = new TcpClient("localhost", int.Parse(address.Split(':')[1]));
 		Assert.Contains(@"""joined""", Ask(host, @"{""op"": ""create"", ""room"": """ + name + @""", ""maxPlayers"": 99, ""open"": true, ""visible"": true, " +
 			@"""properties"": {""name"": """ + name + @""", ""curScn"": ""Game"", " + properties + @"}, " +
-			@"""lobbyKeys"": [""name"", ""pwd"", ""maxP"", ""curP"", ""forbidS"", ""disconnected"", ""gType""]}"));
+			@"""lobbyKeys"": [""name"", ""hasPwd"", ""maxP"", ""curP"", ""forbidS"", ""disconnected"", ""gType""]}"));
 		return host;
 	}
 
 	static List<TcpClient> hosts;
+	static string address;
 
 	// The menu on the stand-in server, with other hosts' games there: one open to join, one with a
 	// password, one full and one disconnected.
 	static void Online(Action test)
 	{
-		string address;
 		hosts = new List<TcpClient>();
 		using (Process server = StartServer(out address)) {
 			try {
 				hosts.Add(OtherHost(address, "Skyport", @"""maxP"": ""3"", ""curP"": ""1"", ""gType"": 1"));
-				hosts.Add(OtherHost(address, "Secret", @"""maxP"": ""2"", ""curP"": ""1"", ""pwd"": ""hush"""));
+				hosts.Add(OtherHost(address, "Secret", @"""maxP"": ""2"", ""curP"": ""1"", ""pwd"": ""hush"", ""hasPwd"": ""yes"""));
 				hosts.Add(OtherHost(address, "Packed", @"""maxP"": ""2"", ""curP"": ""2"""));
 				hosts.Add(OtherHost(address, "Broken", @"""maxP"": ""4"", ""curP"": ""1"", ""disconnected"": ""yes"""));
 				Runner.Reset(); // first, so that the runner keeps simulated time: it reads PHOTON_SERVER once
@@ -105,6 +105,12 @@ public class MenuTests
 			Assert.Contains("Lobby Canvas/In Progress: 1", screen);
 			Assert.Contains("Lobby Canvas/Players: 4", screen);
 
+			// The server lists only what changed: a game opened later joins the games listed before.
+			hosts.Add(OtherHost(address, "Harbor", @"""maxP"": ""2"", ""curP"": ""1"""));
+			Until(() => Run("screen").Contains("Lobby Entry(Clone)/Label: Harbor"));
+			Assert.Contains("Lobby Entry(Clone)/Label: Skyport", Run("screen"));
+			Assert.Contains("Lobby Canvas/Game Count: 5", Run("screen"));
+
 			Run("key Escape");
 			Runner.Frame();
 			Assert.Equal(Persistent.menuScene, SceneManager.activeSceneIndex);
@@ -122,10 +128,18 @@ public class MenuTests
 			Runner.Wait(0.5f);
 			Assert.Equal(Program.lobbyScene, SceneManager.activeSceneIndex);
 			Run("type Game Name Mine");
+			Run("type Password hush");
 			Run("pick Game Type 1");
 			Click("Host");
 			InGame("1 out of 2 have joined");
 			Assert.IsType<TotalWar>(Scene.data.gameType);
+			Assert.Same(Player.current, Scene.data.gameState.turnOwner);
+			Assert.Same(Player.current, Scene.data.gameState.phaseOwner);
+			using (TcpClient watcher = new TcpClient("localhost", int.Parse(address.Split(':')[1]))) {
+				string listing = Ask(watcher, @"{""op"": ""lobby""}");
+				Assert.Contains(@"""hasPwd"":""yes""", listing);
+				Assert.DoesNotContain("hush", listing);
+			}
 
 			ToMenu();
 			ToLobby();

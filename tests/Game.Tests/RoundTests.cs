@@ -134,6 +134,18 @@ public class RoundTests
 	}
 
 	[Fact]
+	public void AIPurchasesStayWithinTheirCrystals()
+	{
+		ToDealtHands();
+		Player bot = Bot;
+		// Trade Charter's own discount is for upgrading the order it is installed on, not for buying it.
+		OrderDisplay charter = Scene.data.market.columns.SelectMany(c => c.cards).OfType<OrderDisplay>().First(m => m.name == "Trade Charter");
+		Drain(bot);
+		bot.AddSharedBonus(Scene.data.bonusList.crystalsBonus.Index, charter.Cost - AI.BuyFromMarketUtility.GetDiscountForPlayer(bot) - 1);
+		Assert.DoesNotContain(charter, AI.BuyFromMarketUtility.GetAvailableMarketCardsForPlayer(bot, new[] { 1, 1, 1 }));
+	}
+
+	[Fact]
 	public void CraftingWithTooFewCrystalsShowsTheNotification()
 	{
 		OrderDisplay bought;

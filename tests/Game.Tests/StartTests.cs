@@ -43,4 +43,19 @@ public class StartTests
 			Assert.Equal(DrawPhase.handStartingSize, player.hand.cards.Count);
 		Assert.Contains("Title: Set Speed", Run("screen"));
 	}
+
+	[Fact]
+	public void AFailedBundleDownloadPutsTheProgressIndicatorAway()
+	{
+		ToMenu();
+		Environment.SetEnvironmentVariable("WEB_ROOT_MAP", null);
+		string log = GameBoot.Log(() =>
+		{
+			Assert.StartsWith("clicked", Run("click Play"));
+			Assert.Contains("Updating ...", Run("screen"));
+			Runner.Wait(1f);
+		});
+		Assert.Contains("Could not download the bundle manifest", log);
+		Assert.DoesNotContain("Updating ...", Run("screen"));
+	}
 }
