@@ -31,8 +31,8 @@ namespace AI {
 
     void BuyCard() {
       // First we calculate if any cards they can buy to replace with any upgrade they can use
-      var discountedAvailBonusSlots = BuyFromMarketUtility.GetAvailUpgradeSlotsForPlayer(player);
-      var installableCards = BuyFromMarketUtility.GetAvailableMarketCardsForPlayer(player, discountedAvailBonusSlots);
+      var availSlots = BuyFromMarketUtility.GetAvailUpgradeSlotsForPlayer(player);
+      var installableCards = BuyFromMarketUtility.GetAvailableMarketCardsForPlayer(player, availSlots);
 
       Debug.Log("AI found " + installableCards.Count + " cards in the market that count as affordable " + Time.time);
 
@@ -58,7 +58,7 @@ namespace AI {
 
           // Attempt to buy another one randomly
           if(Random.value <= chanceToBuyMore) {
-            player.StartCoroutine(WaitAndBuy(1f));
+            player.StartCoroutine(WaitAndBuy(buyMoreDelay));
             return;
           }
         }

@@ -9,8 +9,8 @@ namespace AI {
 
       var playerCrystals = player.CrystalCount;
       // List cards that the player can afford
-      foreach(var market in Scene.data.market.columns) {
-        foreach(var card in market.cards) {
+      foreach(var column in Scene.data.market.columns) {
+        foreach(var card in column.cards) {
           if(card != null) {
             var orderCard = card as OrderDisplay;
             if(orderCard.Cost - GetDiscountForPlayer(player) <= playerCrystals) {

@@ -12,11 +12,11 @@ namespace AI {
     public float chanceToDiscardParticularCard;
 
     public override void Execute() {
-      var chosenCard = Random.value;
+      var roll = Random.value;
 
-      Debug.Log("AI considering whether to return a card with a roll of " + chosenCard + " and a threshold of " + chanceToDiscard);
+      Debug.Log("AI considering whether to return a card with a roll of " + roll + " and a threshold of " + chanceToDiscard);
 
-      if(chosenCard < chanceToDiscard) {
+      if(roll < chanceToDiscard) {
         DeckDisplay deck = null;
         if(player == gameState.attacker) {
           deck = gameState.defender.defenseDeck;

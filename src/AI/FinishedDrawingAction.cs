@@ -10,7 +10,7 @@ namespace AI {
     }
 
     IEnumerator WaitForAllCardsDrawn() {
-      while(player.hand.cards.Count < 8) {
+      while(player.hand.cards.Count < DrawPhase.handStartingSize) {
         yield return new WaitForSeconds(1f);
       }
 

@@ -38,10 +38,10 @@ namespace AI {
         var shieldDiff = enemyFirepower - oppShields;
         if(shieldDiff >= 0) {
           Debug.Log("Defensive AI sees that enemy has as much or more firepower (" + enemyFirepower + ") than it has shields (" + oppShields + ")");
-          var firepowerCard = CardWithMostOfBonus(Scene.data.bonusList.shieldBonus);
-          if(firepowerCard != null) {
-            Debug.Log("Defensive AI playing card for shields: " + firepowerCard.name);
-            firepowerCard.photonView.RPC("Play", Photon.Pun.RpcTarget.All);
+          var shieldCard = CardWithMostOfBonus(Scene.data.bonusList.shieldBonus);
+          if(shieldCard != null) {
+            Debug.Log("Defensive AI playing card for shields: " + shieldCard.name);
+            shieldCard.photonView.RPC("Play", Photon.Pun.RpcTarget.All);
             return;
           }
           else {

@@ -18,13 +18,13 @@ namespace AI {
     }
 
     protected virtual int SelectSpeed() {
-      var sumOfWeights = Random.Range(0f, weightsPerSpeedInfo.Sum());
+      var roll = Random.Range(0f, weightsPerSpeedInfo.Sum());
 
       var runningSum = 0f;
 
       for(var i = 0; i < player.airship.speedDial.speedInfos.Count; i++) {
         runningSum += weightsPerSpeedInfo[i];
-        if(runningSum >= sumOfWeights)
+        if(runningSum >= roll)
           return i;
       }
 
