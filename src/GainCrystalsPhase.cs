@@ -142,8 +142,7 @@ public class GainCrystalsPhase : Phase {
         Player.current.hand.DismissAllCloseups();
         for (int i = 0; i < Scene.data.players.Count; i++)
         {
-            var j = i;
-            var player = Scene.data.players[j];
+            var player = Scene.data.players[i];
 
             Player.current.Log($"{player.name} discarded {crystalsDiscardedPerPlayer[player] - player.hand.cards.Count} cards for crystals.", player, () => {
 

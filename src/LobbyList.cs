@@ -73,8 +73,7 @@ public class LobbyList : MonoBehaviour, ILobbyCallbacks, IMatchmakingCallbacks
 			int curParticipants = 0;
 			int.TryParse((string) game.CustomProperties["curP"], out curParticipants);
 
-			int gameTypeDropdownValue = gameTypeDropdown.value;
-			gameTypeDropdownValue = game.CustomProperties["gType"] is int gType ? gType : 0;
+			int gameType = game.CustomProperties["gType"] is int gType ? gType : 0;
 
 			int maxParticipantsFilter = _spectating ? 10 : maxParticipants;
 			int minParticipantsFilter = (_spectating) ? 1 : 0;
@@ -93,11 +92,10 @@ public class LobbyList : MonoBehaviour, ILobbyCallbacks, IMatchmakingCallbacks
 				newRoom.roomLabel.text = (string) game.CustomProperties["name"];
 				newRoom.callbackOnClicked = DeckInListClicked;
 
-				string participantCount = "";
-				participantCount = "[" + curParticipants + "/" + maxParticipants + "]";
+				string participantCount = "[" + curParticipants + "/" + maxParticipants + "]";
 
 				newRoom.participantsLabel.text = participantCount;
-				newRoom.gameTypeLabel.text = gameTypeNames[gameTypeDropdownValue];
+				newRoom.gameTypeLabel.text = gameTypeNames[gameType];
 				
 				_lobbyItems.Add(newRoom);
 				foundLobbies++;

@@ -51,8 +51,7 @@ public class SelectEnemyPhase : Phase
 			{
 				for (int i = 0; i < Scene.data.players.Count; i++)
 				{
-					int count = i;
-					Player player = Scene.data.players[count];
+					Player player = Scene.data.players[i];
 
 					player.airship.selectionTrigger.Enable();
 					player.airship.selectionTrigger.Prime(() => ClickedOnPlayer(Player.current, player));

@@ -58,8 +58,7 @@ public class SetSpeedPhase : Phase
 		//Announce speeds for each player
 		for (int i = 0; i < Scene.data.players.Count; i++)
 		{
-			int count = i;
-			Player player = Scene.data.players[count];
+			Player player = Scene.data.players[i];
 
 			player.Local_SetTurnOrderArguments("");
 			Player.current.Log(player.name + " set speed to " + player.speed.name, player, () => Scene.data.mainCamMovement.MoveTo(GetBestZoomForPlayer(player)));
