@@ -90,7 +90,7 @@ public class Matchmaker : MonoBehaviour, IMatchmakingCallbacks
             roomName = PhotonNetwork.NickName;
 
         ExitGames.Client.Photon.Hashtable customProps = new ExitGames.Client.Photon.Hashtable();
-        customProps.Add("gType", (int)hostGameTypeDropdown.value);
+        customProps.Add("gType", hostGameTypeDropdown.value);
 
         options.MaxPlayers = (byte) numHumanPlayers.settingVal;
         options.CustomRoomProperties = customProps;

@@ -139,7 +139,7 @@ public class Player : MonoBehaviourPun, IPunInstantiateMagicCallback
 
 		yield return StartCoroutine(CreateStartingDeck());
 
-		hand = (PhotonNetwork.Instantiate("Hand", Vector3.zero, transform.rotation, 0) as GameObject).GetComponent<Hand>();
+		hand = PhotonNetwork.Instantiate("Hand", Vector3.zero, transform.rotation, 0).GetComponent<Hand>();
 		hand.photonView.RPC("LoadHand", RpcTarget.All, photonView.ViewID);
 
 		photonView.RPC("FinishSettingUp", RpcTarget.All, Order);
@@ -161,7 +161,7 @@ public class Player : MonoBehaviourPun, IPunInstantiateMagicCallback
 		}
 
 		/* Create a flagship with no upgrades. */
-		flagship = (PhotonNetwork.Instantiate("Flagship", Vector3.zero, transform.rotation, 0) as GameObject).GetComponent<FlagshipDisplay>();
+		flagship = PhotonNetwork.Instantiate("Flagship", Vector3.zero, transform.rotation, 0).GetComponent<FlagshipDisplay>();
 		flagship.photonView.RPC("LoadCard", RpcTarget.All, flagshipName, photonView.ViewID);
 	}
 
@@ -183,12 +183,12 @@ public class Player : MonoBehaviourPun, IPunInstantiateMagicCallback
 			print("No flagship card found on " + name);
 		}
 
-		this.advisor = (PhotonNetwork.Instantiate(
+		this.advisor = PhotonNetwork.Instantiate(
 			"Advisor",
 			this.airship.advisorStart.position,
 			this.airship.advisorStart.rotation,
 			0
-			) as GameObject).GetComponent<CardDisplay>();
+			).GetComponent<CardDisplay>();
 		this.advisor.photonView.RPC("LoadCard", RpcTarget.All, (this.flagship.Card as FlagshipCard).advisor.name, photonView.ViewID);
 	}
 
@@ -212,22 +212,22 @@ public class Player : MonoBehaviourPun, IPunInstantiateMagicCallback
 
 		Deck startingDeck = Instantiate(deckRequest.asset) as Deck;
 
-		this.startingDeck = (PhotonNetwork.Instantiate(
+		this.startingDeck = PhotonNetwork.Instantiate(
 			"Order Deck",
 			this.airship.orderDeckStart.position,
 			transform.rotation,
 			0
-			) as GameObject).GetComponent<DeckDisplay>();
+			).GetComponent<DeckDisplay>();
 
 		this.startingDeck.photonView.RPC("LoadDeck", RpcTarget.All, photonView.ViewID);
 
 		foreach (Card card in startingDeck.cards) {
-			CardDisplay newCardDisplay = (PhotonNetwork.Instantiate(
+			CardDisplay newCardDisplay = PhotonNetwork.Instantiate(
 				"Card",
 				this.airship.orderDeckStart.position,
 				transform.rotation,
 				0
-				) as GameObject).GetComponent<CardDisplay>();
+				).GetComponent<CardDisplay>();
 
 			newCardDisplay.photonView.RPC("LoadCard", RpcTarget.All, card.name, photonView.ViewID);
 			this.startingDeck.photonView.RPC("AddCardToDeckInstantly", RpcTarget.All, newCardDisplay.photonView.ViewID, 0);
@@ -235,26 +235,26 @@ public class Player : MonoBehaviourPun, IPunInstantiateMagicCallback
 
 		this.startingDeck.photonView.RPC("SetShuffleSeed", RpcTarget.All, Persistent.data.seed);
 
-		this.attackDeck = (PhotonNetwork.Instantiate(
+		this.attackDeck = PhotonNetwork.Instantiate(
 			"Attack Deck",
 			this.airship.attackDeckStart.position,
 			transform.rotation,
 			0
-			) as GameObject).GetComponent<DeckDisplay>();
+			).GetComponent<DeckDisplay>();
 
-		this.defenseDeck = (PhotonNetwork.Instantiate(
+		this.defenseDeck = PhotonNetwork.Instantiate(
 			"Defense Deck",
 			this.airship.defenseDeckStart.position,
 			transform.rotation,
 			0
-			) as GameObject).GetComponent<DeckDisplay>();
+			).GetComponent<DeckDisplay>();
 
-		this.discardDeck = (PhotonNetwork.Instantiate(
+		this.discardDeck = PhotonNetwork.Instantiate(
 			"Discard Deck",
 			this.airship.discardDeckStart.position,
 			transform.rotation,
 			0
-			) as GameObject).GetComponent<DeckDisplay>();
+			).GetComponent<DeckDisplay>();
 
 		this.attackDeck.photonView.RPC("LoadDeck", RpcTarget.All, photonView.ViewID);
 		this.startingDeck.photonView.RPC("LoadDeck", RpcTarget.All, photonView.ViewID);

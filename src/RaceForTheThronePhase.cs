@@ -28,7 +28,7 @@ public class RaceForTheThronePhase : Phase
 
             if (info.TotalVicPts > maxScore) {
                 winner = player;
-                maxScore = (int)info.TotalVicPts;
+                maxScore = info.TotalVicPts;
             }
 
             infos.Add(player, info);

@@ -25,7 +25,7 @@ public class TutorialUI : MonoBehaviour
 
     public void InitializeInstance(string text)
     {
-        acknowledgeButton.onClick.AddListener(new UnityEngine.Events.UnityAction(Close));
+        acknowledgeButton.onClick.AddListener(Close);
 
         spokenText = text;
     }

@@ -14,7 +14,7 @@ public class Upgrade : ScriptableObject {
 		owner = order;
 		if (effect)
 		{
-			effect = Instantiate(effect) as OrderEffect;
+			effect = Instantiate(effect);
 			effect.InitializeInstance(order);
 		}
 	}
