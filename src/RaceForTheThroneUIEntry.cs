@@ -30,11 +30,11 @@ public class RaceForTheThroneUIEntry : MonoBehaviour
     {
         playerNameLabel.text = player.name;
         hullPtsLabel.text = performanceInfo.hullPts.ToString();
-        // The divisors are fixed text: 2 for hull points and 4 for crystal points. The total shown
+        // The divisors are RaceForTheThrone's constants: 2 for hull points and 4 for crystal points. The total shown
         // comes from TotalVicPts, not from these labels.
-        hullPtsDivisorLabel.text = 2.ToString();
+        hullPtsDivisorLabel.text = RaceForTheThrone.hullVicPtDivisor.ToString();
         crystalPtsLabel.text = performanceInfo.crystalPts.ToString();
-        crystalPtsDivisorLabel.text = 4.ToString();
+        crystalPtsDivisorLabel.text = RaceForTheThrone.crystalVicPtDivisor.ToString();
         repPtsLabel.text = performanceInfo.repPts.ToString();
         totalLabel.text = performanceInfo.TotalVicPts.ToString();
         // Uses a texture from the flagship card's back, read by that property name, as the faction

@@ -131,7 +131,7 @@ public class Scene : MonoBehaviourPun
         Quaternion rotation = Quaternion.Euler(0, _playerRotations[this.players.Count], 0);
 
 
-        GameObject playerObj = PhotonNetwork.Instantiate("Player", Vector3.zero, rotation, 0) as GameObject;
+        GameObject playerObj = PhotonNetwork.Instantiate("Player", Vector3.zero, rotation, 0);
 		Player player = playerObj.GetComponent<Player>();
 
         /* Rotate the 3D camera. */
@@ -289,6 +289,6 @@ public class Scene : MonoBehaviourPun
 			PhotonNetwork.OfflineMode = false;
 		}
 
-		SceneManager.LoadScene(2);
+		SceneManager.LoadScene(Persistent.menuScene);
 	}
 }
