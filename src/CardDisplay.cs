@@ -501,17 +501,16 @@ public class CardDisplay : Photon.Pun.MonoBehaviourPun, Photon.Pun.IPunInstantia
     }
 
     [PunRPC]
-    public void ParentTo(int photonView)
+    public void ParentTo(int viewId)
     {
-        // The parameter shadows the photonView property. -1 detaches the card to the scene root,
-        // and only the current state's parent changes.
-        if(photonView == -1)
+        // -1 detaches the card to the scene root, and only the current state's parent changes.
+        if(viewId == -1)
         {
             SetStateParent(CurrentState.type, null);
         }
         else
         {
-            SetStateParent(CurrentState.type, Photon.Pun.PhotonView.Find(photonView).transform);
+            SetStateParent(CurrentState.type, Photon.Pun.PhotonView.Find(viewId).transform);
         }
     }
 

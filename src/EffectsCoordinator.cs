@@ -104,12 +104,12 @@ public class EffectsCoordinator : MonoBehaviourPun {
         if (fromDeck.cards.Count > 0) {
             for (int i = fromDeck.cards.Count - 1; i > -1; i--) {
                 if (exceptions == null || !exceptions.Contains(fromDeck.cards[i])) {
-                    PhotonView viewId = fromDeck.cards[i].photonView;
-                    fromDeck.RemoveCardFromDeck(viewId.ViewID);
+                    PhotonView cardView = fromDeck.cards[i].photonView;
+                    fromDeck.RemoveCardFromDeck(cardView.ViewID);
 
                     Debug.Log("Removing card from deck with " + fromDeck.cards.Count + " entries and putting on top of discard deck with " + toDeck.cards.Count + " entries");
 
-                    toDeck.AddCardToDeck(viewId.ViewID, fromDeck.owner.discardDeck.cards.Count);
+                    toDeck.AddCardToDeck(cardView.ViewID, fromDeck.owner.discardDeck.cards.Count);
 
                     yield return new WaitForSeconds(moveRate);
                 }

@@ -33,10 +33,10 @@ public class GameState : MonoBehaviourPun {
 
 	private void Start() {
 		print("Joined room on game state " + name + " " + Time.time);
-		StartCoroutine(Intitialize());
+		StartCoroutine(Initialize());
 	}
 
-	private IEnumerator Intitialize() {
+	private IEnumerator Initialize() {
 		while (Persistent.data == null)
 			yield return null;
 

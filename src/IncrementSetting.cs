@@ -28,11 +28,11 @@ public class IncrementSetting : MonoBehaviour
         // The cap is max less the linked setting's current value, so two settings share one
         // budget: with max 6, other 2, current 3, Increment(2) gives 5, clamped to 4. A bound of
         // -1 is skipped, and min is checked last so it wins.
-        int check = max;
+        int cap = max;
         if (includeOtherSettingInMinMax)
-            check -= includeOtherSettingInMinMax.settingVal;
-        if (max != -1 && settingVal > check)
-            settingVal = check;
+            cap -= includeOtherSettingInMinMax.settingVal;
+        if (max != -1 && settingVal > cap)
+            settingVal = cap;
 
         if (min != -1 && settingVal < min)
             settingVal = min;

@@ -90,7 +90,7 @@ public class LobbyList : MonoBehaviour, ILobbyCallbacks, IMatchmakingCallbacks
 				newRoom.rectTransform.SetParent(rectTransform, false);
 				newRoom.uniqueName = game.Name;
 				newRoom.roomLabel.text = (string) game.CustomProperties["name"];
-				newRoom.callbackOnClicked = DeckInListClicked;
+				newRoom.callbackOnClicked = GameInListClicked;
 
 				string participantCount = "[" + curParticipants + "/" + maxParticipants + "]";
 
@@ -159,7 +159,7 @@ public class LobbyList : MonoBehaviour, ILobbyCallbacks, IMatchmakingCallbacks
 		print("Created room");
 	}
 
-	private void DeckInListClicked(LobbyListItem item)
+	private void GameInListClicked(LobbyListItem item)
 	{
 		JoinGame(item);
 	}

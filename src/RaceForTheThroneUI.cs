@@ -29,10 +29,10 @@ public class RaceForTheThroneUI : EndGameUI
         if(PhotonNetwork.IsMasterClient && PlayerPrefs.GetInt("tutorial", 0) == 0)
             restartButton.gameObject.SetActive(true);
 
-        StartCoroutine(BuildInput(playerPerformance));
+        StartCoroutine(BuildIn(playerPerformance));
     }
 
-    private IEnumerator BuildInput(Dictionary<Player, RaceInfo> playerPerformance)
+    private IEnumerator BuildIn(Dictionary<Player, RaceInfo> playerPerformance)
     {
         Player winningPlayer = null;
 
